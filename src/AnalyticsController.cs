@@ -122,7 +122,7 @@ public class AnalyticsController : SingletonBase<AnalyticsController>
 		}
 
 		//implements protocol to send event to GameAnalytics
-		public static void GameAnalyticsDesignEvent (string[] eventName, float eventValue)
+		public static void GameAnalyticsDesignEvent (string[] eventName, float eventValue = 0f)
 		{
 				// The debug path runs before the null check and concatenates parts with no
 				// separator.

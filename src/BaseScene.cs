@@ -715,7 +715,7 @@ public class BaseScene : MonoBehaviour
 
         // Draws again until the car is not unlocked by Crd. If every car in the pool is, this loop
         // never ends.
-        while (car.unlockedBy == UnlockedType.Crd)
+        while (car.unlockedBy == UnlockedBy.None)
         {
             randomIndex = Random.Range(0, pool.Length);
             car = _gman.GetCar(pool[randomIndex]);
@@ -731,7 +731,7 @@ public class BaseScene : MonoBehaviour
         foreach(ContentInfo car in _gman.resourceManager.carContentArray)
         {
             //Can't use cars that cannot be unlocked
-            if (car.unlockedBy == UnlockedType.Crd)
+            if (car.unlockedBy == UnlockedBy.None)
                 continue;
 
             poolCopy.Add(car);

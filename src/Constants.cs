@@ -203,3 +203,51 @@ public enum CarID : int
     banana = 13,
     first_car = 14,
 }
+
+/// <summary>
+/// Rarity of a content item or a mission. IAP items are only bought; Achievement items are won
+/// by an achievement condition.
+/// </summary>
+public enum Rarity
+{
+    None,
+    Common,
+    Rare,
+    Legendary,
+    Achievement,
+    IAP,
+    Boss,
+}
+
+/// <summary>
+/// Helmet ids as used by mission data; the values are the helmet ids.
+/// </summary>
+public enum HelmetID : int
+{
+}
+
+/// <summary>
+/// Arena ids as used by mission data; the values are the arena ids.
+/// </summary>
+public enum LevelID : int
+{
+}
+
+/// <summary>
+/// Ground of an arena, which picks the dust the tyres kick up.
+/// </summary>
+public enum GroundType
+{
+    Sand,
+    Stone,
+    Snow,
+}
+
+/// <summary>
+/// Where the match camera sits in an arena.
+/// </summary>
+public enum LevelCameraPosition
+{
+    Bottom,
+    Motordrome,
+}

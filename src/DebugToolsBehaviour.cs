@@ -25,7 +25,7 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour> {
 	        return;
 	    }
 
-        _gman = GameManager.instance;
+        _gman = GameManager.Instance;
 
         // Cached so HideDebugMenu can deactivate this object later.
         testingMenu = gameObject;
@@ -71,7 +71,7 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour> {
             case DebugToolsContentItemType.MISSION:
                 // A mission id is marked finished in every pool that lists it, not only the first
                 // match.
-                foreach (var pool in GameManager.Instance.PlayerData.missionPools) {
+                foreach (Serializer.MissionPool pool in GameManager.Instance.PlayerData.missionPools) {
                     foreach (var mission in pool.missions) {
                         if(mission.id == id) {
                             pool.finishedMissionIds.Add(id);
@@ -96,7 +96,7 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour> {
                 GameManager.Instance.PlayerData.openLevelIds.Remove(id);
                 break;
             case DebugToolsContentItemType.MISSION:
-                foreach (var pool in GameManager.Instance.PlayerData.missionPools)
+                foreach (Serializer.MissionPool pool in GameManager.Instance.PlayerData.missionPools)
                 {
                     foreach (var mission in pool.missions)
                     {
@@ -219,19 +219,19 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour> {
             ContentInfo carInfo = _gman.resourceManager.carContentArray[i];
             // Items bought with money are skipped, so this opens only content unlocked through
             // other means.
-            if(carInfo.unlockedBy != TelteTix.ITEM_UNLOCK_TYPE.UNLOCKED_WITH_MONEY)
+            if(carInfo.unlockedBy != Utils.UnlockedBy.IAP)
                 _gman.PlayerData.openCarIds.Add(carInfo.id);
         }
         for (int i=0; i<_gman.resourceManager.levelContentArray.Length; i++)
         {
             ContentInfo levelInfo = _gman.resourceManager.levelContentArray[i];
-            if(levelInfo.unlockedBy != TelteTix.ITEM_UNLOCK_TYPE.UNLOCKED_WITH_MONEY)
+            if(levelInfo.unlockedBy != Utils.UnlockedBy.IAP)
                 _gman.PlayerData.openLevelIds.Add(levelInfo.id);
         }
         for (int i=0; i<_gman.resourceManager.helmetContentArray.Length; i++)
         {
             ContentInfo helmetInfo = _gman.resourceManager.helmetContentArray[i];
-            if(helmetInfo.unlockedBy != TelteTix.ITEM_UNLOCK_TYPE.UNLOCKED_WITH_MONEY)
+            if(helmetInfo.unlockedBy != Utils.UnlockedBy.IAP)
                 _gman.PlayerData.openHelmetIds.Add(helmetInfo.id);
         }
         ApplyChanges();
@@ -300,16 +300,16 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour> {
     {
         if (!Debug.isDebugBuild)
             return;
-        GameManager.instance.PlayerData.bolts = Math.Max(0, GameManager.instance.PlayerData.bolts + amount);
-        GameManager.instance.SaveGame();
+        GameManager.Instance.PlayerData.bolts = Math.Max(0, GameManager.Instance.PlayerData.bolts + amount);
+        GameManager.Instance.SaveGame();
     }
 
     public void SetBoltsToZero()
     {
         if (!Debug.isDebugBuild)
             return;
-        GameManager.instance.PlayerData.bolts = 0;
-        GameManager.instance.SaveGame();
+        GameManager.Instance.PlayerData.bolts = 0;
+        GameManager.Instance.SaveGame();
     }
 
     public void OpenAllMissions()
@@ -357,7 +357,7 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour> {
 	{
 		if (!Debug.isDebugBuild)
 			return;
-		GameManager.Instance.PlayerData.statistics.gamesPlayed1PKot += 1;
+		GameManager.Instance.PlayerData.statistics.GamesPlayed1PKot += 1;
 		GameManager.Instance.SaveGame();
 	}
 
@@ -365,7 +365,7 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour> {
 	{
 		if (!Debug.isDebugBuild)
 			return;
-		GameManager.Instance.PlayerData.statistics.missionCompleted += 1;
+		GameManager.Instance.PlayerData.statistics.MissionCompleted += 1;
 		GameManager.Instance.SaveGame();
 	}
 

@@ -628,7 +628,7 @@ public class GameManager : SingletonBase<GameManager>
 
 	IEnumerator GiveInitialCoinsToNewPlayer ()
 	{
-		while (PlayfabManager.loginResult == PlayfabManager.LoginResult.NotCompleted)
+		while (PlayfabManager.loginResult == PlayfabManager.LoginResult.NA)
 		{
 			yield return 0;
 		}
@@ -2179,7 +2179,7 @@ public class GameManager : SingletonBase<GameManager>
 		{
 			//only keep track of win streak if popup hasn't been shown yet
 			winStreak = matchWon ? winStreak + 1 : 0;
-			if (PlayerData.statistics.gamesPlayed1PScore >= 20 && winStreak >= 3)
+			if (PlayerData.statistics.GamesPlayed1PScore >= 20 && winStreak >= 3)
 			{
 				showRateUsPopup = true;
 			}

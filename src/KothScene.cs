@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Serializer = GameSerializer;
 using UnityEngine;
-using Utils = Globals;
 
 public class KothScene : BaseScene
 {

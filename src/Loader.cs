@@ -1,6 +1,4 @@
-using Serializer = GameSerializer;
 using UnityEngine;
-using Utils = Globals;
 
 public class Loader : MonoBehaviour
 {

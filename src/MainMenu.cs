@@ -127,7 +127,7 @@ public class MainMenu : MenuScreenBase {
 		
 		// GetDailyRewardPopup always instantiates a new object. When no reward is due, that unused
 		// instance is destroyed so it does not pile up under the menu handler.
-		DailyRewardObject dailyReward = _gman.GetDailyRewardObject();
+		Serializer.DailyReward dailyReward = _gman.GetDailyRewardObject();
 		DailyRewardPopup popupPrefab = MenuHandlerScript.GetDailyRewardPopup();
 		DailyRewardPopup popupObj = dailyReward.TryGetDailyRewardPopup(popupPrefab);
 		if(popupObj != null) {

@@ -438,7 +438,7 @@ public class MenuHandler : MonoBehaviour {
 	}
 	
 	private void OnKeyDown(InputManager.Keys key) {
-		if(key == InputManager.Keys.Back) {
+		if(key == InputManager.Keys.AndroidBackButton) {
 			OnAndroidBackButtonClick();
 		}
 	}

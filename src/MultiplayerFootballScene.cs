@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Networking;
 using UnityEngine;
-using Utils = Globals;
 using Utilities = MultiplayerUtilities;
 using System.Linq;
 

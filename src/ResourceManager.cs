@@ -154,7 +154,7 @@ public class ResourceManager : ScriptableObject
 		}
 		foreach(KeyValuePair<int, ContentInfo> pair in collection)
 		{
-			if (pair.Value.unlockedBy != UnlockMethod.NONE) {
+			if (pair.Value.unlockedBy != UnlockedBy.None) {
 				itemList.Add (pair.Value);
 			}
 		}
@@ -183,7 +183,7 @@ public class ResourceManager : ScriptableObject
 		}
 		foreach(KeyValuePair<int, ContentInfo> pair in collection)
 		{
-			if (pair.Value.unlockedBy == UnlockMethod.NONE) {
+			if (pair.Value.unlockedBy == UnlockedBy.None) {
 				itemList.Add (pair.Value);
 			}
 		}
@@ -209,7 +209,7 @@ public class ResourceManager : ScriptableObject
 		int count = 0;
 		for(int i = 0; i < carContentArray.Length; i++)
 		{
-			if (carContentArray [i].unlockedBy != UnlockMethod.NONE) {
+			if (carContentArray [i].unlockedBy != UnlockedBy.None) {
 				count++;
 			}
 		}
@@ -220,7 +220,7 @@ public class ResourceManager : ScriptableObject
 		int count = 0;
 		for(int i = 0; i < levelContentArray.Length; i++)
 		{
-			if (levelContentArray [i].unlockedBy != UnlockMethod.NONE) {
+			if (levelContentArray [i].unlockedBy != UnlockedBy.None) {
 				count++;
 			}
 		}
@@ -231,7 +231,7 @@ public class ResourceManager : ScriptableObject
 		int count = 0;
 		for(int i = 0; i < helmetContentArray.Length; i++)
 		{
-			if (helmetContentArray [i].unlockedBy != UnlockMethod.NONE) {
+			if (helmetContentArray [i].unlockedBy != UnlockedBy.None) {
 				count++;
 			}
 		}

@@ -90,6 +90,12 @@ public class TimeManager
         return networkTime;
     }
 
+    public bool HasInternetConnectivity()
+    {
+        // Online while the time server answered one of the last polls; polls repeat every minute.
+        return !_lastServerTime.Equals(DateTime.MinValue) && GetUptimeInMillis() - _lastSuccessfulNetworkTimePoll < 120000;
+    }
+
     public DateTime GetServerOrDeviceTime()
     {
         DateTime serverTime = GetServerTime();

@@ -223,7 +223,7 @@ namespace Serializer
 				dailyChallengeUI.ShowCompleted();
 			}
 
-			Debug.Log("Daily challenge " + descriptionKey + " completed");
+			UnityEngine.Debug.Log("Daily challenge " + descriptionKey + " completed");
 		}
 	}
 }

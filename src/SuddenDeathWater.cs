@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SuddenDeathWater : MonoBehaviour
+{
+	public enum WaterType
+	{
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace Utils
+{
+	/// <summary>
+	/// A Dictionary that the save file's BinaryFormatter can write and read back.
+	/// </summary>
+	[Serializable]
+	public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>
+	{
+		public SerializableDictionary()
+		{
+		}
+
+		protected SerializableDictionary(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
+	}
+}

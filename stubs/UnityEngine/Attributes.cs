@@ -1,0 +1,102 @@
+// Stand-in for Unity's script attributes (UnityEngine): SerializeField, HideInInspector, Header, Space, Tooltip, Range, RequireComponent, CreateAssetMenu.
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public abstract class PropertyAttribute : Attribute
+	{
+	}
+
+	public class HeaderAttribute : PropertyAttribute
+	{
+		public readonly string header;
+
+		public HeaderAttribute(string header)
+		{
+			this.header = header;
+		}
+	}
+
+	public class SpaceAttribute : PropertyAttribute
+	{
+		public readonly float height;
+
+		public SpaceAttribute()
+		{
+			height = 8f;
+		}
+
+		public SpaceAttribute(float height)
+		{
+			this.height = height;
+		}
+	}
+
+	public class TooltipAttribute : PropertyAttribute
+	{
+		public readonly string tooltip;
+
+		public TooltipAttribute(string tooltip)
+		{
+			this.tooltip = tooltip;
+		}
+	}
+
+	public sealed class RangeAttribute : PropertyAttribute
+	{
+		public readonly float min;
+		public readonly float max;
+
+		public RangeAttribute(float min, float max)
+		{
+			this.min = min;
+			this.max = max;
+		}
+	}
+
+	// AddComponent adds the named component types first when the object lacks them.
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0;
+		public Type m_Type1;
+		public Type m_Type2;
+
+		public RequireComponent(Type requiredComponent)
+		{
+			m_Type0 = requiredComponent;
+		}
+
+		public RequireComponent(Type requiredComponent, Type requiredComponent2)
+		{
+			m_Type0 = requiredComponent;
+			m_Type1 = requiredComponent2;
+		}
+
+		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
+		{
+			m_Type0 = requiredComponent;
+			m_Type1 = requiredComponent2;
+			m_Type2 = requiredComponent3;
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class CreateAssetMenuAttribute : Attribute
+	{
+		public string fileName { get; set; }
+		public string menuName { get; set; }
+		public int order { get; set; }
+	}
+}
