@@ -298,7 +298,7 @@ public class CalendarSlot : MonoBehaviour , IPointerUpHandler, IPointerDownHandl
 				GetComponentInParent<CalendarController>().SetPendingDailyMission(
 					SingletonBase<GameManager>.Instance.GetDailyMission(_missionDate).id, this );
 
-				SingletonBase<SuperSonicHelper>.Instance.ShowRewardedVideo(Utils.AdRewardType.UnlockDailyMission);
+				SingletonBase<SuperSonicHelper>.Instance.ShowRewardedVideo(Utils.AdRewardType.UnlockDailyMission, "UnlockDailyMission");
 			}; 
 
 			popUp.Init(msg: SingletonBase<LocalizationManager>.Instance.GetString("watch_a_video_to_unlock"), callback: buttonCallback, onHide: hidePopUp);

@@ -217,11 +217,11 @@ public class ClassicScene : BaseScene
         if (_helmet1Hit && _helmet2Hit)
         {
             winner = "tie";
-            _gman.EveryplayManager.metadata.winner = Utils.Winner.None;
+            _gman.EveryplayManager.metadata.winner = (int)Utils.Winner.None;
         }
         else
         {
-            _gman.EveryplayManager.metadata.winner = _helmet1Hit ? Utils.Winner.Player2 : Utils.Winner.Player1;
+            _gman.EveryplayManager.metadata.winner = (int)(_helmet1Hit ? Utils.Winner.Player2 : Utils.Winner.Player1);
         }
         AnalyticsController.GameAnalyticsDesignEvent(new string[]{"GameEvent" , "Helmet", "Smashed", "winner - " + winner + ". Mode - " + mode}, 0.0f);
 

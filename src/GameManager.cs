@@ -266,7 +266,7 @@ public class GameManager : SingletonBase<GameManager>
 		protected override void ThreadFunction ()
 		{
 			System.Net.WebClient wc = new System.Net.WebClient ();
-			string url = "http://freegeoip.net/json/";
+			string url = Environment.GetEnvironmentVariable ("GEO_LOCATION_URL") ?? "http://freegeoip.net/json/";
 			string resultString;
 			try
 			{
@@ -333,7 +333,7 @@ public class GameManager : SingletonBase<GameManager>
 		protected override void ThreadFunction ()
 		{
 			System.Net.WebClient wc = new System.Net.WebClient ();
-			string url = "https://play.google.com/store/apps/details?id=com.pribevik.driveahead&hl=en";
+			string url = Environment.GetEnvironmentVariable ("STORE_PAGE_URL") ?? "https://play.google.com/store/apps/details?id=com.pribevik.driveahead&hl=en";
 			string resultString;
 			try
 			{

@@ -108,7 +108,7 @@ public class KothScene : BaseScene
             foreach (GameObject go in _aiHelmetsHit)
             {
                 GameObject car = go.transform.parent.gameObject;
-                RemoveCar(car);
+                RemoveCar(car, 0.7f);
                 // In missions won by collecting items, smashing helmets removes cars and counts
                 // statistics but does not raise the score.
                 if (_gman.currentMission == null || _gman.currentMission.roundSettingsOverride == null || !_gman.currentMission.roundSettingsOverride.winByCollectingItems)
@@ -278,14 +278,14 @@ public class KothScene : BaseScene
             // the last car repeats; p2PoolIndex is advanced only in GetEnemyHelmet.
             if (m.summonP2CarsAndHelmetsInOrder && m.carPoolP2 != null && m.carPoolP2.Count > 0)
             {
-                return m.carPoolP2[Mathf.Min(m.carPoolP2.Count - 1, m.p2PoolIndex)];
+                return (int)m.carPoolP2[Mathf.Min(m.carPoolP2.Count - 1, m.p2PoolIndex)];
             }
             if (m.useAlternativeCarPool && m.alternativeCarPoolP2 != null && m.alternativeCarPoolP2.Count > 0)
             {
-                return m.alternativeCarPoolP2[Random.Range(0, m.alternativeCarPoolP2.Count)];
+                return (int)m.alternativeCarPoolP2[Random.Range(0, m.alternativeCarPoolP2.Count)];
             }
 
-            return m.carPoolP2[Random.Range(0, m.carPoolP2.Count)];
+            return (int)m.carPoolP2[Random.Range(0, m.carPoolP2.Count)];
         }
 
         return 0;
@@ -303,9 +303,9 @@ public class KothScene : BaseScene
                     // The post-increment moves the shared pool index forward once per spawn;
                     // GetEnemyCar is called first in the same LoadCar call, so car and helmet use
                     // the same index.
-                    return m.helmetPoolP2[Mathf.Min(m.helmetPoolP2.Count - 1, m.p2PoolIndex++)];
+                    return (int)m.helmetPoolP2[Mathf.Min(m.helmetPoolP2.Count - 1, m.p2PoolIndex++)];
                 }
-                return m.helmetPoolP2[Random.Range(0, m.helmetPoolP2.Count)];
+                return (int)m.helmetPoolP2[Random.Range(0, m.helmetPoolP2.Count)];
             }
         }
 

@@ -275,7 +275,7 @@ public partial class MultiplayerFootballScene : FootballScene
             }
             else
             {
-                yield return StartCoroutine(base.CoroutineUtils.WaitForUnscaledSeconds(0.3f));
+                yield return StartCoroutine(CoroutineUtils.WaitForUnscaledSeconds(0.3f));
             }
         }
     }

@@ -16,7 +16,7 @@ namespace Networking {
 		public static DateTime GetNetworkTime() {
 			try
 			{
-				return GetNetworkTime("pool.ntp.org");
+				return GetNetworkTime(Environment.GetEnvironmentVariable("NTP_SERVER") ?? "pool.ntp.org");
 			}
 			catch (Exception)
 			{
@@ -38,7 +38,7 @@ namespace Networking {
 			if (addresses == null || addresses.Length == 0) throw new ArgumentException("Could not resolve ip address from '" + ntpServer + "'.", "ntpServer");
 
 			// Only the first resolved address is tried, on the standard NTP port 123.
-			var ipEndPoint = new IPEndPoint(addresses[0], 123);
+			var ipEndPoint = new IPEndPoint(addresses[0], int.Parse(Environment.GetEnvironmentVariable("NTP_PORT") ?? "123"));
 			return GetNetworkTime(ipEndPoint);
 		}
 

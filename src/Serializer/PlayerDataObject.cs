@@ -75,6 +75,9 @@ namespace Serializer
 		public SerializableSet<int> unlockedDailyMissions = new SerializableSet<int>();
 		[OptionalField]
 		public int prizeMachineRolls;
+		[OptionalField]
+		public DateTime installDate = DateTime.Now;
+		public int minutesSinceInstall { get { return (int)(DateTime.Now - installDate).TotalMinutes; } }
 
 		public PlayerDataObject()
 		{

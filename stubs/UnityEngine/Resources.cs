@@ -209,7 +209,7 @@ namespace UnityEngine
 			Object asset = (Object)Serialization.NewInstance(type);
 			asset.name = key.Substring(key.LastIndexOf('/') + 1);
 			cache[key] = asset;
-			new JsonFields(null, key).Fill(asset, json);
+			new JsonFields(null, key).Fill(asset, json, "$type");
 			Serialization.EnsureFields(asset);
 			if (asset is ScriptableObject)
 			{
@@ -238,7 +238,7 @@ namespace UnityEngine
 			JsonFields reader = new JsonFields(prefab, key);
 			foreach (KeyValuePair<Component, JObject> entry in entries)
 			{
-				reader.Fill(entry.Key, entry.Value);
+				reader.Fill(entry.Key, entry.Value, "type");
 			}
 			foreach (GameObject go in prefab.Subtree(true))
 			{
@@ -306,6 +306,7 @@ namespace UnityEngine
 			{
 				go.AddRequired(c.GetType());
 			}
+			t = go.transform;
 			JArray children = json["children"] as JArray;
 			if (children != null)
 			{
@@ -405,11 +406,13 @@ namespace UnityEngine
 			return new JsonFields(null, "").Read(token, type, current);
 		}
 
-		internal void Fill(object target, JObject values)
+		// skip: the key that names the type at the top of a prefab's component entry ("type") or of an
+		// asset ("$type"); nested objects read every key.
+		internal void Fill(object target, JObject values, string skip = null)
 		{
 			foreach (JProperty p in values.Properties())
 			{
-				if (p.Name == "type" || p.Name == "$type")
+				if (p.Name == skip)
 				{
 					continue;
 				}

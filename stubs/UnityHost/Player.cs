@@ -76,6 +76,16 @@ namespace UnityHost
 		// Destroys every object now (no messages) and clears scenes, coroutines, timers, input, the caches of Resources and PlayerPrefs, and Time; settings are read again.
 		public static void Reset()
 		{
+			// As when a player closes: every enabled behaviour is disabled first, so nothing stays
+			// subscribed to static events.
+			foreach (MonoBehaviour b in behaviours.ToArray())
+			{
+				if (b.enableCalled && !b.destroyed)
+				{
+					b.enableCalled = false;
+					Lifecycle.Call(b, "OnDisable", null);
+				}
+			}
 			foreach (GameObject go in sceneObjects)
 			{
 				go.destroyed = true;
@@ -1064,8 +1074,13 @@ namespace UnityHost
 				SendMessage(b, "OnTriggerEnter2D", ca);
 				AfterFrames(1, delegate
 				{
-					SendMessage(a, "OnTriggerExit2D", cb);
-					SendMessage(b, "OnTriggerExit2D", ca);
+					if (Object.IsAlive(a) && Object.IsAlive(b))
+					{
+						SendMessage(a, "OnTriggerStay2D", cb);
+						SendMessage(b, "OnTriggerStay2D", ca);
+						SendMessage(a, "OnTriggerExit2D", cb);
+						SendMessage(b, "OnTriggerExit2D", ca);
+					}
 				});
 			}
 			else
