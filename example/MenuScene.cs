@@ -10,7 +10,18 @@ public static partial class MenuScene
 	public static void Build()
 	{
 		BuildManagers();
+		BuildBackground();
+		BuildCanvas();
 	}
+
+	// Each part of the scene is built by its own file: the background match, the canvas with the
+	// menu handler, the screens and popups of each part of the game.
+	static partial void BuildBackground();
+	static partial void BuildCanvas();
+	static partial void BuildCarSelection(Transform canvas, MenuHandler handler);
+	static partial void BuildEconomyScreens(Transform canvas, MenuHandler handler);
+	static partial void BuildMissionScreens(Transform canvas, MenuHandler handler);
+	static partial void BuildMultiplayerScreens(Transform canvas, MenuHandler handler);
 
 	static void BuildManagers()
 	{
@@ -40,6 +51,8 @@ public static partial class MenuScene
 		network.maxPlayers = 2;
 		GameManager gman = gameManager.AddComponent<GameManager>();
 		gman.resourceManager = Resources.Load<ResourceManager>("ResourceManager");
+		gman.matchSettings = new GameManager.MatchSettings();
+		gman.suddenDeathTime = 30f;
 		gman.defaultGameTheme = Utils.LevelTheme.Default;
 		gman.timedThemes = new TimedThemeEntry[]
 		{

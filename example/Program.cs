@@ -26,11 +26,22 @@ public static class Program
 	public static void Boot()
 	{
 		StartServers();
+		SetLayerNames();
 		Player.RegisterScene("Menu", MenuScene.Build);
 		Player.RegisterScene("Game", GameScene.Build);
 		SceneManager.LoadScene("Menu");
 		// A player shows its first frame before any touch can reach it.
 		Player.RunFrames(1);
+	}
+
+	// The layers of the project's settings, by the numbers the prefabs use.
+	static void SetLayerNames()
+	{
+		UnityEngine.LayerMask.SetLayerName(4, "Water");
+		UnityEngine.LayerMask.SetLayerName(9, "Cars");
+		UnityEngine.LayerMask.SetLayerName(10, "Helmets");
+		UnityEngine.LayerMask.SetLayerName(11, "FloatingVehicle");
+		UnityEngine.LayerMask.SetLayerName(12, "Football");
 	}
 
 	static void StartServers()

@@ -11,7 +11,7 @@ static class Sprites
 	static readonly string[] Named =
 	{
 		"prize_1", "prize_2", "prize_3", "prize_4", "prize_6", "prize_iap_4",
-		"watch_ad", "like_us_fb", "button_quit_up", "button_quit_down"
+		"watch_ad", "like_us_fb", "button_quit_up", "button_quit_down", "tyre_blue", "tyre_red"
 	};
 
 	public static Sprite[] All()
