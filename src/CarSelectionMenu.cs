@@ -80,7 +80,21 @@ public class CarSelectionMenu : MenuScreenBase
     public override void Show()
     {
         base.Show();
+        RefreshScrollViews();
+    }
 
+    // Back from a match the menu stack puts this screen up without Show, its lists still empty.
+    public override void WillEnterMenu()
+    {
+        base.WillEnterMenu();
+        if (scrollViewArenas.GetComponent<ScrollViewBehavior>().Items.Count == 0)
+        {
+            RefreshScrollViews();
+        }
+    }
+
+    private void RefreshScrollViews()
+    {
         scrollViewArenas.GetComponent<ArenaScrollView>().Refresh();
         scrollViewCarsBlue.GetComponent<CarScrollView>().Refresh();
         scrollViewCarsRed.GetComponent<CarScrollView>().Refresh();
