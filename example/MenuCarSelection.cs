@@ -17,7 +17,6 @@ public static partial class MenuScene
 
 		GameObject itemPrefab = ScrollItemPrefab(screen);
 		menu.carSelectionScrollViewItemPrefab = itemPrefab;
-		menu.caption = Ui.Text("Caption", screen).gameObject;
 
 		menu.scrollViewCarsBlue = ScrollList<CarScrollView>("CarsBlue", screen, itemPrefab).gameObject;
 		menu.scrollViewCarsBlue.GetComponent<CarScrollView>().player = 1;
@@ -83,7 +82,9 @@ public static partial class MenuScene
 	// the question mark of items still to be found.
 	static GameObject ScrollItemPrefab(Transform screen)
 	{
-		GameObject item = Ui.Prefab("Item", Ui.Rect("Prefabs", screen).transform);
+		GameObject holder = Ui.Rect("Prefabs", screen);
+		holder.SetActive(false);
+		GameObject item = Ui.Prefab("Item", holder.transform);
 		CarSelectionScrollViewItem entry = item.AddComponent<CarSelectionScrollViewItem>();
 		entry.nameObj = Ui.Text("Name", item.transform).gameObject;
 		entry.imageObj = Ui.Image("Image", item.transform).gameObject;
