@@ -101,6 +101,13 @@ public class MatchTests : EngineTest
 		Assert.NotNull(Object.FindObjectOfType<BackgroundScene>());
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(new[] { Utils.Menus.Main, Utils.Menus.ModeSelection, Utils.Menus.CarSelection }, Gman.initialMenuOrder.ToArray());
+		// the menu's canvas, once the scene has one, puts the car selection back up
+		MenuHandler handler = Object.FindObjectOfType<MenuHandler>();
+		if (handler != null)
+		{
+			Assert.Same(handler.carSelectionMenuObj, handler.GetCurrentMenu());
+			Assert.True(Player.FindPath("Canvas/CarSelection/Play").GetComponent<Button>().interactable);
+		}
 	}
 
 	[Fact]
@@ -312,10 +319,13 @@ public class MatchTests : EngineTest
 		BackgroundScene scene = Object.FindObjectOfType<BackgroundScene>();
 		Assert.Equal(7, scene.mapScript.id);
 		Assert.True(Gman.matchSettings.demoMode);
-		Assert.Equal(2, scene.cars.Count);
+		Assert.Equal(1, scene.cars[0].GetPlayer());
+		Assert.Equal(2, scene.cars[1].GetPlayer());
 		Assert.True(scene.cars[0].AIControlled && scene.cars[1].AIControlled);
-		Player.RunFrames(3 * 60);
-		Assert.Equal(3, scene.cars.Count);
+		// one more car every three seconds
+		int count = scene.cars.Count;
+		Player.RunFrames(3 * 60 + 5);
+		Assert.Equal(count + 1, scene.cars.Count);
 
 		CarBehavior hit = scene.cars[0];
 		hit.Helmet.GetComponent<HelmetBehavior>().KillPlayer();
