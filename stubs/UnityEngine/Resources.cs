@@ -527,7 +527,7 @@ namespace UnityEngine
 			return t.IsValueType ? Activator.CreateInstance(t) : null;
 		}
 
-		// {"$ref":"Path/In/Prefab"} or {"$asset":"Resources/Path"}.
+		// {"$ref":"Path/In/Prefab"} (with "component":"Type", that component) or {"$asset":"Resources/Path"}.
 		object ReadReference(JToken token, Type type)
 		{
 			JObject obj = token as JObject;
@@ -544,6 +544,12 @@ namespace UnityEngine
 				{
 					Debug.LogError("Resources: no object \"" + path + "\" in prefab " + source);
 					return null;
+				}
+				// {"$ref":...,"component":"Type"}: that component, for a field typed Object (a handler's target).
+				if (obj["component"] != null)
+				{
+					Type componentType = TypeByName((string)obj["component"]);
+					return componentType == null ? null : t.gameObject.GetComponent(componentType);
 				}
 				if (type.IsAssignableFrom(typeof(GameObject)))
 				{
