@@ -2382,7 +2382,7 @@ public class GameManager : SingletonBase<GameManager>
 		{
 			for (int j = 0; j < conditions.Length; j++)
 			{
-				if (itemIds [i] == conditions [j].itemToBeUnlockedID
+				if (itemIds [i] == conditions [j].itemToBeUnlockedID && conditions [j].itemTypeToBeUnlocked == itemType
 					&& CheckAchievementCondition (conditions [j].achievementConditionType, conditions [j].itemIDForCondition, conditions [j].valueToAchieve))
 				{
 					//Add car, Arena or Helmet to player

@@ -83,6 +83,7 @@ public class StatisticsMenu : MenuScreenBase
 	protected override void OnEnable ()
 	{
 		base.OnEnable ();
+		UpdateStatisticsValues ();
 
 
 
