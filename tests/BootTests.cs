@@ -13,6 +13,8 @@ public class BootTests : EngineTest
 		StartGame();
 		GameManager gman = GameManager.Instance;
 		Assert.True(gman.FirstRun);
+		MenuHandler menus = UnityEngine.GameObject.Find("Canvas").GetComponent<MenuHandler>();
+		Assert.Same(menus.mainMenuObj, menus.GetCurrentMenu());
 		Assert.Equal(1500, gman.PlayerData.coins);
 		Assert.Equal(7, gman.PlayerData.missionPools.Count);
 		Assert.NotNull(gman.PlayerData.dailyChallenge);
