@@ -65,6 +65,20 @@ public class UnlockTests : MenuTest
 	}
 
 	[Fact]
+	public void TheDailyChallengeRewardDoublesWithARewardedVideo()
+	{
+		StartGame();
+		Serializer.DailyChallenge challenge = Gman.PlayerData.dailyChallenge;
+		Gman.PlayerData.pendingAchievementPopups.Add(challenge);
+		ReenterMainMenu();
+		int coins = Gman.PlayerData.coins;
+		Assert.Equal((challenge.CoinRewardAmount() * 2).ToString(), TextOf("Canvas/DailyChallengeRewardPopup(Clone)/Button2/Text2"));
+		Click("Canvas/DailyChallengeRewardPopup(Clone)/Button2", 1);
+		Assert.Equal(coins + 2 * challenge.CoinRewardAmount(), Gman.PlayerData.coins);
+		Assert.False(Shown("Canvas/DailyChallengeRewardPopup(Clone)"));
+	}
+
+	[Fact]
 	public void TheRateUsPromptShowsOnceWhenAskedFor()
 	{
 		StartGame();
