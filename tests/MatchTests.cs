@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -23,11 +22,9 @@ public class MatchTests : EngineTest
 	public void CarSelectionPicksOwnedItemsAndPlayLoadsTheMatch()
 	{
 		StartGame();
-		MenuHandler handler = MenuWithCarSelection();
-		Gman.matchSettings.p1AIOn = false;
-		Gman.matchSettings.p2AIOn = true;
-		Gman.selectedGameMode = Utils.GameMode.Classic;
-		handler.TransitionToNextScreen(Utils.Menus.CarSelection);
+		Player.Execute("click 1P");
+		Player.RunFrames(15);
+		Player.Execute("click Classic");
 		Player.RunFrames(15);
 
 		Transform cars = Player.FindPath("Canvas/CarSelection/CarsBlue/Content").transform;
@@ -101,20 +98,16 @@ public class MatchTests : EngineTest
 		Assert.NotNull(Object.FindObjectOfType<BackgroundScene>());
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(new[] { Utils.Menus.Main, Utils.Menus.ModeSelection, Utils.Menus.CarSelection }, Gman.initialMenuOrder.ToArray());
-		// the menu's canvas, once the scene has one, puts the car selection back up
 		MenuHandler handler = Object.FindObjectOfType<MenuHandler>();
-		if (handler != null)
-		{
-			Assert.Same(handler.carSelectionMenuObj, handler.GetCurrentMenu());
-			Assert.True(Player.FindPath("Canvas/CarSelection/Play").GetComponent<Button>().interactable);
-		}
+		Assert.Same(handler.carSelectionMenuObj, handler.GetCurrentMenu());
+		Assert.True(Player.FindPath("Canvas/CarSelection/Play").GetComponent<Button>().interactable);
 	}
 
 	[Fact]
 	public void CarSelectionPutUpFromTheMenuStackFillsItsLists()
 	{
 		StartGame();
-		MenuHandler handler = MenuWithCarSelection();
+		MenuHandler handler = Object.FindObjectOfType<MenuHandler>();
 		Gman.matchSettings.p1AIOn = false;
 		Gman.matchSettings.p2AIOn = true;
 		Gman.matchSettings.p1Car = FirstOwned(Gman.PlayerData.openCarIds);
@@ -457,32 +450,5 @@ public class MatchTests : EngineTest
 			return id;
 		}
 		return 0;
-	}
-
-	// The menu's canvas when the scene has one; until then the car selection is built on a canvas
-	// of the test's own, with a plain main screen to come from.
-	static MenuHandler MenuWithCarSelection()
-	{
-		MenuHandler handler = Object.FindObjectOfType<MenuHandler>();
-		if (handler != null)
-		{
-			return handler;
-		}
-		GameObject canvas = new GameObject("Canvas");
-		canvas.SetActive(false);
-		canvas.AddComponent<RectTransform>();
-		canvas.AddComponent<Canvas>();
-		handler = canvas.AddComponent<MenuHandler>();
-		GameObject main = new GameObject("MainMenu");
-		main.transform.SetParent(canvas.transform, false);
-		main.SetActive(false);
-		main.AddComponent<MenuScreenBase>();
-		main.GetComponent<Animator>().AddEvent("Show", "InTransitionFinished");
-		main.GetComponent<Animator>().AddEvent("Hide", "OutTransitionFinished");
-		handler.mainMenuObj = main;
-		typeof(MenuScene).GetMethod("BuildCarSelection", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { canvas.transform, handler });
-		canvas.SetActive(true);
-		Player.RunFrames(1);
-		return handler;
 	}
 }
