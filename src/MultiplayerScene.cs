@@ -112,10 +112,11 @@ public class MultiplayerScene : ClassicScene
         // The cars and helmets are sent as loaded, so a random pick is the same on every device.
         MyNetworkManager.ClientPlayers.ForEach(x => x.CallRpcPrepareClientForRound(mapScript.id, matchSettings.demoMode, car1.id, car2.id, car1.GetHelmetId(), car2.GetHelmetId(), false));
 
-        while (MyNetworkManager.ClientPlayers.Exists(x => !x.readyForCars))
+        do
         {
             yield return null;
         }
+        while (MyNetworkManager.ClientPlayers.Exists(x => !x.readyForCars));
         // The ready flags are cleared so the next round waits for a fresh handshake.
         MyNetworkManager.Players.ForEach(x => x.readyForCars = false);
         NetworkServer.Spawn(car1.gameObject);

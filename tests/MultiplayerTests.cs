@@ -1,0 +1,113 @@
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+using UnityHost;
+using Xunit;
+
+/// <summary>
+/// The Wi-Fi match: the lobby on the menu's GameManager, a second device joining, the host's rounds
+/// with their ready handshake, the joined player's input and the end of the match.
+/// </summary>
+public class MultiplayerTests : EngineTest
+{
+	const int RoundFrames = 200;
+
+	[Fact]
+	public void AWifiMatchFromTheMenuRunsTheJoinedPlayersCarToTheEndAndBackStopsTheHost()
+	{
+		StartGame();
+		Player.Execute("click Multiplayer");
+		Player.RunFrames(15);
+		Player.Execute("click Canvas/CarSelection/CarsBlue/Content/Car7");
+		Player.Execute("click Canvas/CarSelection/CarsRed/Content/Car9");
+		Player.Execute("click Canvas/CarSelection/Arenas/Content/Level7");
+		Player.Execute("call GameManager MyNetworkManager.HostMatch Normal");
+		Player.RunFrames(5);
+		// the host waits in the lobby for the second device
+		Assert.True(NetworkServer.active);
+		Assert.Null(Object.FindObjectOfType<MultiplayerScene>());
+
+		Player.Execute("join");
+		MultiplayerScene scene = null;
+		RunUntil(() => (scene = Object.FindObjectOfType<MultiplayerScene>()) != null && scene.cars.Count == 2 && Time.timeScale == 1f);
+		Multiplayer host = Player.FindPath("NetworkPlayer1").GetComponent<Multiplayer>();
+		Multiplayer remote = Player.FindPath("NetworkPlayer2").GetComponent<Multiplayer>();
+		Assert.Equal(7, scene.mapScript.id);
+		Assert.Equal(7, scene.cars[0].id);
+		Assert.Same(host, scene.cars[0].Multiplayer);
+		Assert.Equal(9, scene.cars[1].id);
+		Assert.Same(remote, scene.cars[1].Multiplayer);
+
+		// each device drives its own car forward: the host with its button, the joined device by its input
+		Player.Execute("call Canvas GameUI.ForwardDown 1");
+		Player.Execute("call NetworkPlayer2 Multiplayer.CmdSetInput -1");
+		Player.RunFrames(2);
+		Assert.Equal(-1f, host.input);
+		Assert.Equal(-1f, scene.cars[0].Input);
+		Assert.Equal(1f, scene.cars[1].Input);
+		Player.Execute("call Canvas GameUI.ForwardUp 1");
+
+		int coins = GameManager.Instance.PlayerData.coins;
+		for (int i = 0; i < 5; i++)
+		{
+			Player.Execute("touch Car7(Clone)/Helmet Car9(Clone)/Body");
+			Player.RunFrames(RoundFrames);
+		}
+		Assert.Equal("5", Object.FindObjectOfType<GameUI>().p2ScoreText.text);
+		Assert.Equal("Red wins!", Text("Canvas/EndPanel/Result"));
+		Assert.Equal(coins + 5, GameManager.Instance.PlayerData.coins);
+
+		Player.Execute("click Canvas/EndPanel/MenuButton");
+		Player.RunFrames(2);
+		Assert.False(NetworkServer.active);
+		Assert.Null(Player.FindPath("NetworkPlayer1"));
+		Assert.Null(Player.FindPath("LobbyPlayer(Clone)"));
+		Assert.NotNull(Object.FindObjectOfType<BackgroundScene>());
+	}
+
+	[Fact]
+	public void TheHostSpawnsEachRoundsCarsOnlyOnceTheJoinedPlayerIsReadyForThem()
+	{
+		MultiplayerScene scene = HostMatch("Normal");
+		Multiplayer remote = Player.FindPath("NetworkPlayer2").GetComponent<Multiplayer>();
+		RunUntil(() => scene.cars.Count == 2);
+		// the round is built and paused, and the joined device has answered the host's round
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(remote.readyForCars);
+
+		// an answer still on its way holds the cars back
+		remote.readyForCars = false;
+		Player.RunFrames(30);
+		Assert.Equal(0f, Time.timeScale);
+		Player.Execute("call NetworkPlayer2 Multiplayer.CmdReadyForCars");
+		Player.RunFrames(1);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(remote.readyForCars);
+
+		// the next round asks again
+		CarBehavior first = scene.cars[0];
+		first.Helmet.GetComponent<HelmetBehavior>().KillPlayer();
+		RunUntil(() => scene.cars.Count == 2 && scene.cars[0] != first);
+		Assert.True(remote.readyForCars);
+		Player.RunFrames(1);
+		Assert.False(remote.readyForCars);
+	}
+
+	// Hosts a match of the mode from the menu, lets a second device join and returns the match
+	// scene once it has started.
+	MultiplayerScene HostMatch(string mode)
+	{
+		StartGame();
+		Player.Execute("call GameManager MyNetworkManager.HostMatch " + mode);
+		Player.RunFrames(1);
+		Player.Execute("join");
+		MultiplayerScene scene = null;
+		RunUntil(() => (scene = Object.FindObjectOfType<MultiplayerScene>()) != null);
+		return scene;
+	}
+
+	static string Text(string path)
+	{
+		return Player.FindPath(path).GetComponent<Text>().text;
+	}
+}
