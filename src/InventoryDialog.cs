@@ -157,7 +157,7 @@ public class InventoryDialog : MonoBehaviour
             else//purchasable
             {
                 //set the purchase button price
-                purchaseButton.GetComponentInChildren<Text>().text = _info.GetBoltPrice().ToString();
+                purchaseButton.GetComponentInChildren<Text>(true).text = _info.GetBoltPrice().ToString();
                 //if we don't have enough bolts disabled the button
                 if(GameManager.Instance.PlayerHasEnoughBolts(_info.GetBoltPrice()))
                 {
