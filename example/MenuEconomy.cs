@@ -37,11 +37,8 @@ public static partial class MenuScene
 		menu.backButtonUI = NavButton("Back", t, Utils.Menus.Null, true).GetComponent<Button>();
 		menu.IAPButtonUI = Ui.Button<SoundButton>("Shop", t, menu, "IapButtonOnClick");
 
+		// The debug rewards' panel, which a release player hides.
 		menu.DebugMenu = Ui.Rect("DebugMenu", t);
-		Ui.Button("Common", menu.DebugMenu.transform, menu, "GiveCommonReward");
-		Ui.Button("Rare", menu.DebugMenu.transform, menu, "GiveRareReward");
-		Ui.Button("Legendary", menu.DebugMenu.transform, menu, "GiveLegendaryReward");
-		Ui.Button("Duplicate", menu.DebugMenu.transform, menu, "GiveDuplicateReward");
 
 		// Bolts won from a duplicate show beside the popup.
 		GameObject boltsPanel = Ui.Rect("BoltsPanel", t);
