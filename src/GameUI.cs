@@ -338,12 +338,19 @@ public class GameUI : MonoBehaviour
 			return lman.GetString("game_over");
 		}
 
-		if (gman.matchSettings.p2AIOn)
+		// Football ends the game before it reports the last goal: the scores tell the winner.
+		int winner = _winner;
+		if (gman.matchSettings.gameMode == Utils.GameMode.Football)
 		{
-			return lman.GetString(_winner == 1 ? "you_win" : "you_lose");
+			winner = gman.footballScore1 > gman.footballScore2 ? 1 : 2;
 		}
 
-		return lman.GetString(_winner == 1 ? "blue_wins" : "red_wins");
+		if (gman.matchSettings.p2AIOn)
+		{
+			return lman.GetString(winner == 1 ? "you_win" : "you_lose");
+		}
+
+		return lman.GetString(winner == 1 ? "blue_wins" : "red_wins");
 	}
 
 	private void ResetScores()

@@ -34,6 +34,12 @@ public class HelmetBehavior : MonoBehaviour
 			_sceneScript = sceneManager.GetComponent<BaseScene>();
 		}
 
+		// Football is played for goals: the ball and the cars bounce off the helmets.
+		if (_sceneScript is FootballScene)
+		{
+			_immuneHelmet = true;
+		}
+
 		// A mission may make a player's helmet immune or invisible.
 		Serializer.Mission mission = SingletonBase<GameManager>.Instance.currentMission;
 		if (mission != null && mission.active && _car != null)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Game mode choice between the main menu and car selection, for one player (ModeSelection) and
@@ -17,9 +18,20 @@ public class ModeSelectionMenu : MenuScreenBase
 		SelectMode(Utils.GameMode.Koth);
 	}
 
+	// The car selection takes only classic and king of the hill: football starts at once with the
+	// cars last picked, a football arena and football helmets, as a football retry picks them.
 	public void OnClickFootball()
 	{
-		SelectMode(Utils.GameMode.Football);
+		_gman.selectedGameMode = Utils.GameMode.Football;
+		GameManager.MatchSettings settings = _gman.matchSettings;
+		settings.gameMode = Utils.GameMode.Football;
+		settings.level = Random.Range(86, 91);
+		settings.p1Helmet = Random.Range(940, 966);
+		settings.p2Helmet = Random.Range(940, 966);
+		settings.demoMode = false;
+		_gman.currentMission = null;
+		SceneManager.LoadScene("Game");
+		_gman.activeScene = Utils.Scenes.Main;
 	}
 
 	public void OnClickStadiums()
