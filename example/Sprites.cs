@@ -11,7 +11,10 @@ static class Sprites
 	static readonly string[] Named =
 	{
 		"prize_1", "prize_2", "prize_3", "prize_4", "prize_6", "prize_iap_4",
-		"watch_ad", "like_us_fb", "button_quit_up", "button_quit_down", "tyre_blue", "tyre_red"
+		"watch_ad", "like_us_fb", "button_quit_up", "button_quit_down", "tyre_blue", "tyre_red",
+		// parts of cars, in both colours
+		"laser_tank_turret_blue", "laser_tank_turret_red", "sawbike_saw_blue", "sawbike_saw_red",
+		"mega_krampus_gun_blue", "mega_krampus_gun_red", "mega_krampus_top_blue", "mega_krampus_top_red", "mega_krampus_shield"
 	};
 
 	public static Sprite[] All()
