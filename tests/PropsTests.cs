@@ -7,7 +7,8 @@ using Xunit;
 
 /// <summary>
 /// Arena props and bosses: the saucers ObjectSpawner places, the bosses of the stadium missions
-/// with their lives and the KillBoss condition, fireworks, lifts, the conveyor and the cog.
+/// with their lives and the KillBoss condition, the laser tank's turret, fireworks, lifts, the
+/// conveyor, the cog and the drone.
 /// </summary>
 public class PropsTests : EngineTest
 {
@@ -140,6 +141,22 @@ public class PropsTests : EngineTest
 	}
 
 	[Fact]
+	public void TheLaserTanksShotAtAHelmetIsAHeadshotAndAtItsOwnIsNot()
+	{
+		ClassicScene scene = StartMatch(7, 129);
+		Player.RunFrames(3 * Second);
+		Touch("TurretBullets/BlueLaser(Clone)", scene.cars[1].name + "/Helmet");
+		Assert.Equal(1, Gman.PlayerData.statistics.Headshots);
+		Assert.Equal("1", Text("Canvas/HudPanel/P1Score"));
+
+		// its own shot smashes its own helmet all the same
+		Player.RunFrames(200 + 3 * Second);
+		Touch("TurretBullets/BlueLaser(Clone)", scene.cars[0].name + "/Helmet");
+		Assert.Equal(1, Gman.PlayerData.statistics.Headshots);
+		Assert.Equal("1", Text("Canvas/HudPanel/P2Score"));
+	}
+
+	[Fact]
 	public void ASaucerComesDownOverArea51AndSwaysWithItsBeamOn()
 	{
 		StartMatch(41);
@@ -224,16 +241,19 @@ public class PropsTests : EngineTest
 		return mission;
 	}
 
-	// A classic match with cars 7 and 9 in the arena, started.
-	ClassicScene StartMatch(int level)
+	// A classic match of the car against car 9 in the arena, started.
+	ClassicScene StartMatch(int level, int p1Car = 7)
 	{
-		StartGame();
+		if (GameManager.Instance == null)
+		{
+			StartGame();
+		}
 		Gman.currentMission = null;
 		GameManager.MatchSettings settings = Gman.matchSettings;
 		settings.gameMode = Utils.GameMode.Classic;
 		settings.p1AIOn = false;
 		settings.p2AIOn = true;
-		settings.p1Car = 7;
+		settings.p1Car = p1Car;
 		settings.p2Car = 9;
 		settings.p1Helmet = 1;
 		settings.p2Helmet = 5;
