@@ -183,11 +183,11 @@ public class KothTests : EngineTest
 		return Load();
 	}
 
+	// A copy of the mission, as the mission screen plays it.
 	KothScene StartMission(Serializer.Mission mission)
 	{
-		Gman.currentMission = mission;
-		mission.active = true;
-		mission.Reset();
+		Gman.currentMission = mission.instantiatedMission();
+		Gman.currentMission.active = true;
 		return Load();
 	}
 

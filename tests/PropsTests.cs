@@ -223,14 +223,14 @@ public class PropsTests : EngineTest
 		Assert.True(drone.position.x > -200f);
 	}
 
-	// Starts a stadium mission as its card does, P1 human against the AI, and clicks StartButton.
+	// Starts a stadium mission as the mission screen does (a copy of it, P1 human against the AI)
+	// and clicks StartButton.
 	Serializer.Mission StartMission(int id)
 	{
 		StartGame();
-		Serializer.Mission mission = Gman.resourceManager.GetMission(id);
+		Serializer.Mission mission = Gman.resourceManager.GetMission(id).instantiatedMission();
 		Gman.currentMission = mission;
 		mission.active = true;
-		mission.Reset();
 		Gman.matchSettings.p1AIOn = false;
 		Gman.matchSettings.p2AIOn = true;
 		Gman.matchSettings.demoMode = false;
