@@ -3,8 +3,9 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Game mode choice between the main menu and car selection, for one player (ModeSelection) and
-/// for two (ModeSelection2P); the main menu has already set which players the AI drives. The
-/// mode buttons set the mode and go to car selection; the stadium button goes to the stadiums.
+/// for two (ModeSelection2P); the main menu has already set which players the AI drives. Classic
+/// and king of the hill go on to car selection, football starts its match; the stadium button goes
+/// to the stadiums.
 /// </summary>
 public class ModeSelectionMenu : MenuScreenBase
 {
