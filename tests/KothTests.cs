@@ -89,11 +89,12 @@ public class KothTests : EngineTest
 	[Fact]
 	public void ArenasMaySpawnAwayFromThePlayerOrAboveHim()
 	{
-		// the motordrome: only the side away from the player's helmet
+		// the motordrome: only the side away from the player's helmet, even with room above him
 		KothScene scene = StartKoth(52);
-		scene.cars[0].transform.position = new Vector3(150f, -250f, 0f);
-		Player.RunFrames(5 * Second + 2);
-		Assert.True(scene.cars[2].transform.position.x < 0f);
+		scene.cars[0].transform.position = new Vector3(-20f, -250f, 0f);
+		Player.RunFrames(10 * Second + 2);
+		Assert.Equal(4, scene.cars.Count);
+		Assert.True(scene.cars[2].transform.position.x > 0f && scene.cars[3].transform.position.x > 0f);
 
 		// the moon: above the player too, where only a circle around the point has to be empty
 		foreach (int level in new[] { 7, 10 })
