@@ -340,7 +340,7 @@ public class GameUI : MonoBehaviour
 
 		// Football ends the game before it reports the last goal: the scores tell the winner.
 		int winner = _winner;
-		if (gman.matchSettings.gameMode == Utils.GameMode.Football)
+		if (gman.matchSettings.gameMode == Utils.GameMode.Football || gman.matchSettings.gameMode == Utils.GameMode.Multiplayer && gman.multiplayerSettings.multiplayerMode == GameManager.MultiplayerMode.Football)
 		{
 			winner = gman.footballScore1 > gman.footballScore2 ? 1 : 2;
 		}

@@ -86,6 +86,12 @@ public partial class MultiplayerFootballScene : FootballScene
             cars.Add(car);
             helmets.Add(helmetID);
         }
+        // A respawn (TryToSpawn) takes its car from the match settings, which a client gets from the
+        // RPC below; the host keeps the round's cars there too.
+        _gman.matchSettings.p1Car = cars[0].id;
+        _gman.matchSettings.p2Car = cars[1].id;
+        _gman.matchSettings.p1Helmet = helmets[0];
+        _gman.matchSettings.p2Helmet = helmets[1];
         // This reads cars[0] and cars[1], so it needs at least two players in the list.
         MyNetworkManager.ClientPlayers.ForEach(x => x.CallRpcPrepareClientForRound(mapScript.id, false, cars[0].id, cars[1].id, helmets[0], helmets[1], false));
 

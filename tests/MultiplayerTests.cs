@@ -11,6 +11,7 @@ using Xunit;
 public class MultiplayerTests : EngineTest
 {
 	const int RoundFrames = 200;
+	const int KickOffFrames = 200;
 
 	[Fact]
 	public void AWifiMatchFromTheMenuRunsTheJoinedPlayersCarToTheEndAndBackStopsTheHost()
@@ -68,7 +69,7 @@ public class MultiplayerTests : EngineTest
 	[Fact]
 	public void TheHostSpawnsEachRoundsCarsOnlyOnceTheJoinedPlayerIsReadyForThem()
 	{
-		MultiplayerScene scene = HostMatch("Normal");
+		MultiplayerScene scene = HostMatch<MultiplayerScene>("Normal");
 		Multiplayer remote = Player.FindPath("NetworkPlayer2").GetComponent<Multiplayer>();
 		RunUntil(() => scene.cars.Count == 2);
 		// the round is built and paused, and the joined device has answered the host's round
@@ -93,17 +94,79 @@ public class MultiplayerTests : EngineTest
 		Assert.False(remote.readyForCars);
 	}
 
-	// Hosts a match of the mode from the menu, lets a second device join and returns the match
-	// scene once it has started.
-	MultiplayerScene HostMatch(string mode)
+	[Fact]
+	public void AFootballGoalCountsOnceOnTheHostWhileItIsBroadcastAndTheThirdEndsTheMatch()
+	{
+		MultiplayerFootballScene scene = HostMatch<MultiplayerFootballScene>("Football");
+		RunUntil(() => scene.cars.Count == 2 && Time.timeScale == 1f);
+		Assert.Contains(scene.mapScript.id, new[] { 86, 87, 88, 89, 90 });
+		Assert.Equal(118, scene.cars[1].id);
+		GameObject ball = scene.mapScript.transform.FindChild("Football").gameObject;
+		Assert.NotNull(ball.GetComponent<AdvancedSyncTransform>());
+		int coins = GameManager.Instance.PlayerData.coins;
+
+		Goal(scene, "GoalRight");
+		Assert.Equal(1, GameManager.Instance.footballScore1);
+		Assert.Equal("1", Object.FindObjectOfType<GameUI>().p1ScoreText.text);
+		Player.RunFrames(KickOffFrames);
+		Goal(scene, "GoalLeft");
+		Player.RunFrames(KickOffFrames);
+		Goal(scene, "GoalRight");
+		Player.RunFrames(KickOffFrames);
+		Assert.Null(Player.FindPath("Canvas/EndPanel"));
+		Goal(scene, "GoalRight");
+		Assert.Equal(1, GameManager.Instance.footballScore2);
+		Assert.Equal("Blue wins!", Text("Canvas/EndPanel/Result"));
+		Assert.Equal(coins + 5, GameManager.Instance.PlayerData.coins);
+		Player.RunFrames(KickOffFrames);
+		Assert.False(ball.activeSelf);
+	}
+
+	[Fact]
+	public void ACarOutOfBoundsComesBackAsTheSamePlayersCarOnceItsSpawnPointIsClear()
+	{
+		MultiplayerFootballScene scene = HostMatch<MultiplayerFootballScene>("Football");
+		RunUntil(() => scene.cars.Count == 2 && Time.timeScale == 1f);
+		CarBehavior old = scene.cars[0];
+		int helmet = old.GetHelmetId();
+		GameObject ball = scene.mapScript.transform.FindChild("Football").gameObject;
+		ball.transform.position = scene.mapScript.SpawnPositionP1;
+		old.transform.position = new Vector3(-400f, 0f, 0f);
+
+		Player.Execute("touch " + old.name + "/Helmet " + scene.mapScript.name + "/OutOfBoundsLeft");
+		Player.RunFrames(60);
+		Assert.False(old);
+		Assert.Single(scene.cars);
+
+		ball.transform.position = Vector3.zero;
+		Player.RunFrames(30);
+		CarBehavior car = scene.cars.Find(c => c.GetPlayer() == 1);
+		Assert.Equal(scene.mapScript.SpawnPositionP1, car.transform.position);
+		Assert.Equal(118, car.id);
+		Assert.Equal(helmet, car.GetHelmetId());
+		Assert.Same(Player.FindPath("NetworkPlayer1").GetComponent<Multiplayer>(), car.Multiplayer);
+		Player.Execute("call Canvas GameUI.ForwardDown 1");
+		Player.RunFrames(2);
+		Assert.Equal(-1f, car.Input);
+	}
+
+	// Hosts a match of the mode, lets a second device join and returns the match scene as soon as
+	// it is loaded.
+	T HostMatch<T>(string mode) where T : BaseScene
 	{
 		StartGame();
 		Player.Execute("call GameManager MyNetworkManager.HostMatch " + mode);
 		Player.RunFrames(1);
 		Player.Execute("join");
-		MultiplayerScene scene = null;
-		RunUntil(() => (scene = Object.FindObjectOfType<MultiplayerScene>()) != null);
+		T scene = null;
+		RunUntil(() => (scene = Object.FindObjectOfType<T>()) != null);
 		return scene;
+	}
+
+	static void Goal(FootballScene scene, string goal)
+	{
+		Player.Execute("touch " + scene.mapScript.name + "/Football " + scene.mapScript.name + "/" + goal);
+		Player.RunFrames(1);
 	}
 
 	static string Text(string path)
