@@ -15,6 +15,7 @@ public class GameUI : MonoBehaviour
 	public GameObject hudPanel;
 	public GameObject pausePanel;
 	public GameObject endPanel;
+	public GameObject missionRewardPanel;
 
 	[Header("Drive buttons")]
 	public GameObject p1Controls;
@@ -273,7 +274,11 @@ public class GameUI : MonoBehaviour
 				_gameOver = true;
 				HumanController.ReleaseAll();
 				SetActive(pausePanel, false);
-				SetActive(endPanel, true);
+				// A completed mission ends on its reward screen instead of the end panel.
+				Serializer.Mission mission = SingletonBase<GameManager>.Instance.currentMission;
+				bool missionCompleted = mission != null && mission.active && mission.completed;
+				SetActive(endPanel, !missionCompleted);
+				SetActive(missionRewardPanel, missionCompleted);
 				SetText(resultText, ResultString());
 				break;
 		}
