@@ -31,7 +31,7 @@ public class ReplayCard : MonoBehaviour
 
         // Starts the query for today's daily mission so its video may already be fetched when
         // ShowReplay is first called.
-        CreateMissionQueryEntry(SingletonBase<GameManager>.Instance.GetDailyMission(SingletonBase<GameManager>.Instance.today));
+        CreateMissionQueryEntry(SingletonBase<GameManager>.Instance.GetDailyMission(SingletonBase<GameManager>.Instance.today.Date));
     }
 
     public void ShowReplay(Serializer.Mission mission)
