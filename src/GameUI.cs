@@ -274,11 +274,10 @@ public class GameUI : MonoBehaviour
 				_gameOver = true;
 				HumanController.ReleaseAll();
 				SetActive(pausePanel, false);
-				// A completed mission ends on its reward screen instead of the end panel.
+				SetActive(endPanel, true);
+				// A completed mission's reward screen comes over the end panel.
 				Serializer.Mission mission = SingletonBase<GameManager>.Instance.currentMission;
-				bool missionCompleted = mission != null && mission.active && mission.completed;
-				SetActive(endPanel, !missionCompleted);
-				SetActive(missionRewardPanel, missionCompleted);
+				SetActive(missionRewardPanel, mission != null && mission.active && mission.completed);
 				SetText(resultText, ResultString());
 				break;
 		}

@@ -70,7 +70,6 @@ public class MissionTests : MenuTest
 		WinRounds(scene, 5);
 
 		Assert.True(Gman.currentMission.completed);
-		Assert.False(Shown("Canvas/EndPanel"));
 		Assert.Equal("100", TextOf("Canvas/MissionReward/NormalReward/Coins"));
 		Assert.Equal("200", TextOf("Canvas/MissionReward/DoubleReward/Coins"));
 		int coins = Gman.PlayerData.coins;
