@@ -15,6 +15,7 @@ public class GameUI : MonoBehaviour
 	public GameObject hudPanel;
 	public GameObject pausePanel;
 	public GameObject endPanel;
+	public GameObject missionRewardPanel;
 
 	[Header("Drive buttons")]
 	public GameObject p1Controls;
@@ -274,6 +275,9 @@ public class GameUI : MonoBehaviour
 				HumanController.ReleaseAll();
 				SetActive(pausePanel, false);
 				SetActive(endPanel, true);
+				// A completed mission's reward screen comes over the end panel.
+				Serializer.Mission mission = SingletonBase<GameManager>.Instance.currentMission;
+				SetActive(missionRewardPanel, mission != null && mission.active && mission.completed);
 				SetText(resultText, ResultString());
 				break;
 		}
