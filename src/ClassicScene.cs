@@ -180,6 +180,7 @@ public class ClassicScene : BaseScene
         if (_helmet1Hit && _helmet2Hit)
         {
             stats.HelmetSmashed += 2;
+            IncreaseMissionEndCondition(Serializer.Mission.EndConditionType.SmashHelmets, 1);
             Debug.Log("stats added: 2 helmets smashed");
             // Car id 25 is treated as the unicorn when it is player 2's car.
             if (otherCarId == 25) // Unicorn
@@ -201,6 +202,7 @@ public class ClassicScene : BaseScene
         else if (_helmet2Hit)
         {
             stats.HelmetSmashed++;
+            IncreaseMissionEndCondition(Serializer.Mission.EndConditionType.SmashHelmets, 1);
             if (otherCarId == 25) // Unicorn
             {
                 stats.UnicornsKilled++;
@@ -257,6 +259,7 @@ public class ClassicScene : BaseScene
                     {
                         Debug.Log("flawless victory");
                         stats.FlawlessVictories++;
+                        IncreaseMissionEndCondition(Serializer.Mission.EndConditionType.FlawlessVictories, 1);
                     }
                 }
             }

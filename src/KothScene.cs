@@ -118,6 +118,7 @@ public class KothScene : BaseScene
                 }
 
                 s.HelmetSmashed++;
+                IncreaseMissionEndCondition(Serializer.Mission.EndConditionType.SmashHelmets, 1);
                 Debug.Log("stats added: 1 helmet smashed");
 
                 if (go.GetComponent<HelmetBehavior>().helmetID == 25)

@@ -58,7 +58,29 @@ public class SuddenDeathWater : MonoBehaviour
 		HelmetBehavior helmet = other.GetComponent<HelmetBehavior>();
 		if (helmet != null)
 		{
+			CarBehavior car = helmet.GetComponentInParent<CarBehavior>();
+			bool wasAlive = car != null && car.alive;
 			helmet.KillPlayer();
+			if (wasAlive && !car.alive)
+			{
+				CountDrowning(car);
+			}
+		}
+	}
+
+	// A drowned enemy is a water kill for player 1's missions and challenges; player 1 drowned
+	// counts in his statistics.
+	private void CountDrowning(CarBehavior car)
+	{
+		if (car.GetPlayer() == 1)
+		{
+			SingletonBase<GameManager>.Instance.PlayerData.statistics.KilledByWater++;
+			return;
+		}
+		GameObject sceneManager = GameObject.Find(Loader.SCENE_MANAGER_NAME);
+		if (sceneManager != null)
+		{
+			sceneManager.GetComponent<BaseScene>().IncreaseMissionEndCondition(Serializer.Mission.EndConditionType.WaterKills, 1);
 		}
 	}
 

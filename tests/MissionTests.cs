@@ -150,6 +150,50 @@ public class MissionTests : MenuTest
 	}
 
 	[Fact]
+	public void SmashedHelmetsFlawlessWinsAndDrownedEnemiesCountForTheirChallenges()
+	{
+		StartGame();
+		Gman.PlayerData.dailyChallenge = Challenge("crash_x_helmets");
+		Click("1P");
+		Click("Classic");
+		Click("Canvas/CarSelection/CarsBlue/Content/Car7", 1);
+		Click("Canvas/CarSelection/Play", 2);
+		ClassicScene scene = UnityEngine.Object.FindObjectOfType<ClassicScene>();
+		Click("StartButton", 1);
+		WinRounds(scene, 5);
+		Assert.Equal(5, Gman.CurrentDailyChallenge.endConditions[0].amountComplete);
+
+		Gman.PlayerData.dailyChallenge = Challenge("win_x_matches_flawless");
+		Click("Canvas/EndPanel/RetryButton", 1);
+		WinRounds(scene, 5);
+		Assert.Equal(1, Gman.CurrentDailyChallenge.endConditions[0].amountComplete);
+
+		Gman.PlayerData.dailyChallenge = Challenge("push_x_enemies_to_water");
+		Click("Canvas/EndPanel/RetryButton", 1);
+		DrownInSuddenDeath(scene.cars[0]);
+		Assert.Equal(1, Gman.PlayerData.statistics.KilledByWater);
+		Assert.Equal(0, Gman.CurrentDailyChallenge.endConditions[0].amountComplete);
+		DrownInSuddenDeath(scene.cars[1]);
+		Assert.Equal(1, Gman.CurrentDailyChallenge.endConditions[0].amountComplete);
+	}
+
+	// Waits for the arena's water to come up in sudden death and puts the car's helmet under.
+	static void DrownInSuddenDeath(CarBehavior car)
+	{
+		for (int i = 0; i < 60 && UnityEngine.GameObject.Find("Water") == null; i++)
+		{
+			Player.RunFrames(60);
+		}
+		Player.Execute("touch " + car.name + "/Helmet Water");
+		Player.RunFrames(RoundFrames);
+	}
+
+	static Serializer.DailyChallenge Challenge(string descriptionKey)
+	{
+		return System.Array.Find(StaticDataObjects.DailyChallenges, c => c.descriptionKey == descriptionKey).instantiatedChallenge();
+	}
+
+	[Fact]
 	public void APoolOpensForExactlyItsPriceAndStaysOpenAfterARestart()
 	{
 		StartGame();
