@@ -258,6 +258,7 @@ public class BaseScene : MonoBehaviour
 	public void ItemCollected(GameObject item)
     {
         _itemsCollected++;
+        IncreaseMissionEndCondition(Mission.EndConditionType.CollectItems, 1);
 
         // Uses at least rather than equals, so extra pickups after the target still count as a
         // win. roundOver is not checked here.

@@ -177,6 +177,30 @@ public class MissionTests : MenuTest
 		Assert.Equal(1, Gman.CurrentDailyChallenge.endConditions[0].amountComplete);
 	}
 
+	[Fact]
+	public void AGeneratedCollectorMissionIsWonByPickingUpItsItemsOneAfterAnother()
+	{
+		StartGame();
+		Serializer.Mission mission = null;
+		for (int seed = 1; mission == null; seed++)
+		{
+			Serializer.Mission m = Gman._missionGenerator.GetDaily(new DateTime(2026, 12, 13), seed);
+			if (m.endConditions[0].type == Serializer.Mission.EndConditionType.CollectItems)
+			{
+				mission = m;
+			}
+		}
+		KothScene scene = PlayMission<KothScene>(mission);
+		int items = mission.endConditions[0].amountRequired;
+		for (int i = 0; i < items; i++)
+		{
+			Assert.Equal(i, Gman.currentMission.endConditions[0].amountComplete);
+			Player.Execute("touch PresentPickUp(Clone) " + scene.cars[0].name + "/Body");
+			Player.RunFrames(2);
+		}
+		Assert.True(Gman.currentMission.completed);
+	}
+
 	// Waits for the arena's water to come up in sudden death and puts the car's helmet under.
 	static void DrownInSuddenDeath(CarBehavior car)
 	{
