@@ -10,7 +10,7 @@ namespace Networking {
 	public class NtpClient
 	{
 		/// <summary>
-		/// Get the NTP time from the public NTP pool; returns DateTime.MinValue if it cannot be reached.
+		/// Get the NTP time from the server of the NTP_SERVER setting (the public NTP pool by default); returns DateTime.MinValue if it cannot be reached.
 		/// </summary>
 		/// <returns>The current local time, or DateTime.MinValue on failure.</returns>
 		public static DateTime GetNetworkTime() {
@@ -37,7 +37,7 @@ namespace Networking {
 			var addresses = Dns.GetHostEntry(ntpServer).AddressList;
 			if (addresses == null || addresses.Length == 0) throw new ArgumentException("Could not resolve ip address from '" + ntpServer + "'.", "ntpServer");
 
-			// Only the first resolved address is tried, on the standard NTP port 123.
+			// Only the first resolved address is tried, on the port of the NTP_PORT setting (the standard 123 by default).
 			var ipEndPoint = new IPEndPoint(addresses[0], int.Parse(Environment.GetEnvironmentVariable("NTP_PORT") ?? "123"));
 			return GetNetworkTime(ipEndPoint);
 		}

@@ -728,6 +728,9 @@ namespace UnityHost
 			{
 				EndDefer();
 			}
+			// What the new scene's Awakes destroyed (a manager that is already kept) goes before
+			// any Start, as the load's frame ends in Unity.
+			ProcessDestroyQueue();
 			foreach (MonoBehaviour b in behaviours.ToArray())
 			{
 				if (!b.destroyed && b.gameObject.activeInHierarchy)
