@@ -47,7 +47,7 @@ public static partial class MenuScene
 	}
 
 	// One list: its entries under "Content", and the arrow buttons that scroll it by one.
-	static T ScrollList<T>(string name, Transform screen, GameObject itemPrefab) where T : Component
+	static T ScrollList<T>(string name, Transform screen, GameObject itemPrefab) where T : ContentScrollView
 	{
 		GameObject list = Ui.Rect(name, screen);
 		ScrollViewBehavior scrollView = list.AddComponent<ScrollViewBehavior>();
@@ -56,25 +56,8 @@ public static partial class MenuScene
 		Ui.Button<SoundButton>("Next", list.transform, scrollView, "ScrollBy", 1);
 
 		T view = list.AddComponent<T>();
-		Sprite random = Resources.Load<Sprite>("Sprites/random_item");
-		CarScrollView cars = view as CarScrollView;
-		HelmetScrollView helmets = view as HelmetScrollView;
-		ArenaScrollView arenas = view as ArenaScrollView;
-		if (cars != null)
-		{
-			cars.itemPrefab = itemPrefab;
-			cars.randomItemSprite = random;
-		}
-		else if (helmets != null)
-		{
-			helmets.itemPrefab = itemPrefab;
-			helmets.randomItemSprite = random;
-		}
-		else
-		{
-			arenas.itemPrefab = itemPrefab;
-			arenas.randomItemSprite = random;
-		}
+		view.itemPrefab = itemPrefab;
+		view.randomItemSprite = Resources.Load<Sprite>("Sprites/random_item");
 		return view;
 	}
 

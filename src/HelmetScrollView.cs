@@ -1,117 +1,50 @@
-using UnityEngine;
 using Utils;
 
 /// <summary>
-/// The helmet list of one side of the car selection: a random pick first, then every helmet that
-/// can be unlocked, the locked ones darkened. The selected helmet goes into the match settings
-/// (p1Helmet for the blue side, p2Helmet for the red one); 0 is the random pick. The golden helmet
-/// (999) keeps its info button while locked, which offers it for sale.
+/// The helmet list of one side of the car selection; the selected helmet goes into p1Helmet for
+/// the blue side, p2Helmet for the red one. The golden helmet (999) keeps its info button while
+/// locked, which offers it for sale.
 /// </summary>
-[RequireComponent(typeof(ScrollViewBehavior))]
-public class HelmetScrollView : MonoBehaviour
+public class HelmetScrollView : ContentScrollView
 {
 	private const int GoldenHelmetId = 999;
 
 	// 1 for the blue side (player 1), 2 for the red side (player 2).
 	public int player = 1;
-	// Entry prefab, with a CarSelectionScrollViewItem.
-	public GameObject itemPrefab;
-	public Sprite randomItemSprite;
 
-	public bool UnlockedItemSelected { get; private set; }
-
-	private ScrollViewBehavior _scrollView;
-
-	private ScrollViewBehavior ScrollView
+	protected override ItemType ContentType
 	{
-		get
+		get { return ItemType.Helmet; }
+	}
+
+	protected override bool IsBlue
+	{
+		get { return player != 2; }
+	}
+
+	protected override int SelectedId
+	{
+		get { return IsBlue ? SingletonBase<GameManager>.Instance.matchSettings.p1Helmet : SingletonBase<GameManager>.Instance.matchSettings.p2Helmet; }
+		set
 		{
-			if (_scrollView == null)
+			if (IsBlue)
 			{
-				_scrollView = GetComponent<ScrollViewBehavior>();
+				SingletonBase<GameManager>.Instance.matchSettings.p1Helmet = value;
 			}
-			return _scrollView;
-		}
-	}
-
-	private void OnEnable()
-	{
-		ScrollView.SelectionChanged += OnSelectionChanged;
-	}
-
-	private void OnDisable()
-	{
-		ScrollView.SelectionChanged -= OnSelectionChanged;
-	}
-
-	/// <summary>
-	/// Fills the list again and selects the helmet in the match settings, or the random pick when
-	/// that helmet is not in the list or is locked.
-	/// </summary>
-	public void Refresh()
-	{
-		GameManager gman = SingletonBase<GameManager>.Instance;
-		ResourceManager resourceManager = gman.resourceManager;
-		bool isBlue = player != 2;
-
-		ScrollView.ClearItems();
-
-		CarSelectionScrollViewItem randomItem = AddItem();
-		randomItem.objectId = 0;
-		randomItem.gameObject.name = "Random";
-		randomItem.CreateScrollViewItem(SingletonBase<LocalizationManager>.Instance.GetString("random"), new Sprite[] { randomItemSprite }, false, false, false, ItemType.Helmet, isBlue);
-
-		int selectedId = isBlue ? gman.matchSettings.p1Helmet : gman.matchSettings.p2Helmet;
-		int selectedIndex = 0;
-
-		foreach (ContentInfo info in resourceManager.GetOpenContentItems(ItemType.Helmet))
-		{
-			bool locked = !gman.PlayerData.openHelmetIds.Contains(info.id);
-			bool hasButton = locked && (info.unlockedBy == UnlockedBy.Achievement || info.id == GoldenHelmetId);
-
-			CarSelectionScrollViewItem item = AddItem();
-			item.objectId = info.id;
-			item.gameObject.name = "Helmet" + info.id;
-			item.CreateScrollViewItem(info.LocalizedName, new Sprite[] { resourceManager.GetItemThumb(ItemType.Helmet, info.id) }, hasButton, locked && !hasButton, locked, ItemType.Helmet, isBlue);
-
-			if (info.id == selectedId && !locked)
+			else
 			{
-				selectedIndex = ScrollView.Items.Count - 1;
+				SingletonBase<GameManager>.Instance.matchSettings.p2Helmet = value;
 			}
 		}
-
-		ScrollView.Select(selectedIndex, true);
-		UpdateSelection(gameObject.activeInHierarchy);
 	}
 
-	private CarSelectionScrollViewItem AddItem()
+	protected override bool Owned(int id)
 	{
-		return ScrollView.AddItem(itemPrefab).GetComponent<CarSelectionScrollViewItem>();
+		return SingletonBase<GameManager>.Instance.PlayerData.openHelmetIds.Contains(id);
 	}
 
-	private void OnSelectionChanged(ScrollViewBehavior scrollView, ScrollViewItem item)
+	protected override bool HasInfoButton(ContentInfo info)
 	{
-		UpdateSelection(true);
-	}
-
-	private void UpdateSelection(bool writeSettings)
-	{
-		CarSelectionScrollViewItem selected = ScrollView.SelectedItem as CarSelectionScrollViewItem;
-		UnlockedItemSelected = selected != null && !selected.isLocked;
-
-		if (!UnlockedItemSelected || !writeSettings)
-		{
-			return;
-		}
-
-		GameManager gman = SingletonBase<GameManager>.Instance;
-		if (player != 2)
-		{
-			gman.matchSettings.p1Helmet = selected.objectId;
-		}
-		else
-		{
-			gman.matchSettings.p2Helmet = selected.objectId;
-		}
+		return base.HasInfoButton(info) || info.id == GoldenHelmetId;
 	}
 }
