@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -44,8 +45,8 @@ public static partial class GameScene
 		ui.suddenDeathText = Ui.Text("SuddenDeath", hud);
 		ui.missionTimerText = Ui.Text("MissionTimer", hud);
 		Ui.Button("PauseButton", hud, ui, "OnClickPause");
-		ui.p1Controls = DriveButtons("P1Controls", hud);
-		ui.p2Controls = DriveButtons("P2Controls", hud);
+		ui.p1Controls = DriveButtons("P1Controls", hud, ui, 1);
+		ui.p2Controls = DriveButtons("P2Controls", hud, ui, 2);
 
 		ui.pausePanel = Ui.Rect("PausePanel", canvas);
 		Ui.Button("ResumeButton", ui.pausePanel.transform, ui, "OnClickResume");
@@ -66,12 +67,25 @@ public static partial class GameScene
 
 	// The forward and backward buttons of one player; they are held down through
 	// GameUI.ForwardDown/ForwardUp and BackwardDown/BackwardUp with the player's number.
-	static GameObject DriveButtons(string name, Transform parent)
+	static GameObject DriveButtons(string name, Transform parent, GameUI ui, int player)
 	{
 		GameObject controls = Ui.Rect(name, parent);
-		Ui.Image("Forward", controls.transform);
-		Ui.Image("Backward", controls.transform);
+		DriveButton("Forward", controls.transform, ui, player);
+		DriveButton("Backward", controls.transform, ui, player);
 		return controls;
+	}
+
+	// A finger down on the button calls GameUI's ...Down handler, lifting it the ...Up one.
+	static void DriveButton(string name, Transform parent, GameUI ui, int player)
+	{
+		EventTrigger trigger = Ui.Image(name, parent).gameObject.AddComponent<EventTrigger>();
+		foreach (EventTriggerType type in new[] { EventTriggerType.PointerDown, EventTriggerType.PointerUp })
+		{
+			EventTrigger.Entry entry = new EventTrigger.Entry();
+			entry.eventID = type;
+			entry.callback.AddPersistentListener(ui, name + (type == EventTriggerType.PointerDown ? "Down" : "Up"), player);
+			trigger.triggers.Add(entry);
+		}
 	}
 
 	// The player's coins, counting up to the new balance when the match pays out.

@@ -81,13 +81,17 @@ public class GameUI : MonoBehaviour
 	private void Start()
 	{
 		GameManager gman = SingletonBase<GameManager>.Instance;
+		// A Wi-Fi round starts by itself, so the HUD shows from the first round on; each device
+		// drives its own car with player 1's buttons.
+		bool wifi = gman.matchSettings.gameMode == Utils.GameMode.Multiplayer;
+		_started = wifi;
 
-		SetActive(startPanel, true);
-		SetActive(hudPanel, false);
+		SetActive(startPanel, !wifi);
+		SetActive(hudPanel, wifi);
 		SetActive(pausePanel, false);
 		SetActive(endPanel, false);
 		SetActive(p1Controls, !gman.matchSettings.p1AIOn);
-		SetActive(p2Controls, !gman.matchSettings.p2AIOn && gman.matchSettings.gameMode != Utils.GameMode.Koth);
+		SetActive(p2Controls, !wifi && !gman.matchSettings.p2AIOn && gman.matchSettings.gameMode != Utils.GameMode.Koth);
 		SetActive(suddenDeathText, false);
 		SetActive(missionTimerText, false);
 		SetActive(p2ScoreText, gman.matchSettings.gameMode != Utils.GameMode.Koth);

@@ -34,8 +34,11 @@ public class MyNetworkManager : NetworkLobbyManager
     /// </summary>
     public void HostMatch(GameManager.MultiplayerMode mode)
     {
-        SingletonBase<GameManager>.Instance.multiplayerSettings.multiplayerMode = mode;
-        StartHost();
+        // A refused host (one is running already) keeps the mode of the running match.
+        if (StartHost() != null)
+        {
+            SingletonBase<GameManager>.Instance.multiplayerSettings.multiplayerMode = mode;
+        }
     }
 
     /// <summary>

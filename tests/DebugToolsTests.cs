@@ -13,12 +13,27 @@ public class DebugToolsTests : EngineTest
 		StartGame();
 		Assert.Null(GameObject.Find("DebugTools"));
 		Assert.Null(Object.FindObjectOfType<DebugToolsBehaviour>());
-		int cars = GameManager.Instance.PlayerData.openCarIds.Count;
-
-		// a typed call cannot reach the panel any more
-		Player.Execute("call DebugTools DebugToolsBehaviour.AddAllContentItems CAR");
-		Player.RunFrames(1);
-		Assert.Equal(cars, GameManager.Instance.PlayerData.openCarIds.Count);
+		Assert.Equal(5, GameManager.Instance.PlayerData.openCarIds.Count);
 		Assert.Equal(1500, GameManager.Instance.PlayerData.coins);
+	}
+
+	[Fact]
+	public void ATypedLineRightAfterTheMenuLoadsAgainFindsNoPanel()
+	{
+		StartGame();
+		Player.Execute("click 1P");
+		Player.RunFrames(20);
+		Player.Execute("click Classic");
+		Player.RunFrames(20);
+		Player.Execute("click Canvas/CarSelection/CarsBlue/Content/Car7");
+		Player.Execute("click Play");
+		Player.RunFrames(5);
+		Assert.NotNull(Object.FindObjectOfType<Loader>());
+
+		// the back key leaves the match: the menu is loaded by the end of that frame
+		Player.Execute("key Escape");
+		Player.RunFrames(1);
+		Assert.NotNull(Object.FindObjectOfType<MenuHandler>());
+		Assert.Null(Player.FindPath("DebugTools"));
 	}
 }

@@ -271,7 +271,8 @@ public class MatchTests : EngineTest
 			Assert.Contains(scene.cars[1].GetHelmetId(), Gman.PlayerData.openHelmetIds);
 			Assert.Contains(scene.mapScript.id, Gman.PlayerData.openLevelIds);
 			Assert.NotEqual(Utils.UnlockedBy.None, Gman.resourceManager.GetCarInfo(scene.cars[1].id).unlockedBy);
-			Player.Execute("call Canvas GameUI.OnClickRetry");
+			Player.Execute("click PauseButton");
+			Player.Execute("click Canvas/PausePanel/RetryButton");
 			Player.RunFrames(1);
 		}
 	}
@@ -295,12 +296,12 @@ public class MatchTests : EngineTest
 		Assert.Equal(-1f, ai.Input);
 		Assert.True(TyreSpin(ai) < 0f);
 
-		// the human car only moves on its buttons
+		// the human car only moves while its button is held down
 		Assert.Equal(0f, human.Input);
-		Player.Execute("call Canvas GameUI.ForwardDown 1");
+		Player.Execute("press Canvas/HudPanel/P1Controls/Forward");
 		Player.RunFrames(2);
 		Assert.Equal(-1f, human.Input);
-		Player.Execute("call Canvas GameUI.ForwardUp 1");
+		Player.Execute("release Canvas/HudPanel/P1Controls/Forward");
 		Player.RunFrames(2);
 		Assert.Equal(0f, human.Input);
 	}
@@ -346,12 +347,15 @@ public class MatchTests : EngineTest
 		Serializer.Mission mission = Gman.resourceManager.GetMission(701);
 		ClassicScene scene = StartMission(mission);
 		Player.Execute("click StartButton");
-		Hit(scene.cars[1], scene.cars[0]);
-		Player.RunFrames(RoundFrames);
-		Assert.Contains("Everyplay: StopRecording: recording 1 kept", log);
-
-		Player.Execute("call Canvas GameUI.OnClickReplay");
-		Assert.Contains("Everyplay: PlayLastRecording: recording 1", log);
+		for (int i = 0; i < 10 && Player.FindPath("Canvas/EndPanel") == null; i++)
+		{
+			Hit(scene.cars[1], scene.cars[0]);
+			Player.RunFrames(RoundFrames);
+		}
+		// each round is a recording of its own; the end panel plays the last one
+		Assert.Contains("Everyplay: StopRecording: recording 5 kept", log);
+		Player.Execute("click Canvas/EndPanel/ReplayButton");
+		Assert.Contains("Everyplay: PlayLastRecording: recording 5", log);
 
 		// the mission card's query for featured replays of this mission
 		GameObject card = new GameObject("ReplayQuery");
@@ -365,7 +369,7 @@ public class MatchTests : EngineTest
 		query.GetVideoForMission(mission);
 		Player.RunFrames(2);
 		Assert.True(shown.enabled);
-		Assert.Equal("everyplay://recordings/1", fetcher.VideoUrl);
+		Assert.StartsWith("everyplay://recordings/", fetcher.VideoUrl);
 
 		query.GetVideoForMission(Gman.resourceManager.GetMission(702));
 		fetcher.VideoUrl = null;

@@ -22,7 +22,7 @@ public class MultiplayerTests : EngineTest
 		Player.Execute("click Canvas/CarSelection/CarsBlue/Content/Car7");
 		Player.Execute("click Canvas/CarSelection/CarsRed/Content/Car9");
 		Player.Execute("click Canvas/CarSelection/Arenas/Content/Level7");
-		Player.Execute("call GameManager MyNetworkManager.HostMatch Normal");
+		Player.Execute("click Canvas/CarSelection/Lobby/HostNormal");
 		Player.RunFrames(5);
 		// the host waits in the lobby for the second device
 		Assert.True(NetworkServer.active);
@@ -39,14 +39,17 @@ public class MultiplayerTests : EngineTest
 		Assert.Equal(9, scene.cars[1].id);
 		Assert.Same(remote, scene.cars[1].Multiplayer);
 
-		// each device drives its own car forward: the host with its button, the joined device by its input
-		Player.Execute("call Canvas GameUI.ForwardDown 1");
-		Player.Execute("call NetworkPlayer2 Multiplayer.CmdSetInput -1");
+		// each device drives its own car forward with its own button
+		Player.Execute("press Canvas/HudPanel/P1Controls/Forward");
+		Player.Execute("joined press forward");
 		Player.RunFrames(2);
 		Assert.Equal(-1f, host.input);
 		Assert.Equal(-1f, scene.cars[0].Input);
 		Assert.Equal(1f, scene.cars[1].Input);
-		Player.Execute("call Canvas GameUI.ForwardUp 1");
+		Player.Execute("release Canvas/HudPanel/P1Controls/Forward");
+		Player.Execute("joined release forward");
+		Player.RunFrames(2);
+		Assert.Equal(0f, scene.cars[1].Input);
 
 		int coins = GameManager.Instance.PlayerData.coins;
 		for (int i = 0; i < 5; i++)
@@ -80,7 +83,7 @@ public class MultiplayerTests : EngineTest
 		remote.readyForCars = false;
 		Player.RunFrames(30);
 		Assert.Equal(0f, Time.timeScale);
-		Player.Execute("call NetworkPlayer2 Multiplayer.CmdReadyForCars");
+		remote.CallCmdReadyForCars();
 		Player.RunFrames(1);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(remote.readyForCars);
@@ -145,17 +148,46 @@ public class MultiplayerTests : EngineTest
 		Assert.Equal(118, car.id);
 		Assert.Equal(helmet, car.GetHelmetId());
 		Assert.Same(Player.FindPath("NetworkPlayer1").GetComponent<Multiplayer>(), car.Multiplayer);
-		Player.Execute("call Canvas GameUI.ForwardDown 1");
+		Player.Execute("press Canvas/HudPanel/P1Controls/Forward");
 		Player.RunFrames(2);
 		Assert.Equal(-1f, car.Input);
 	}
 
-	// Hosts a match of the mode, lets a second device join and returns the match scene as soon as
-	// it is loaded.
+	[Fact]
+	public void TheHudShowsBothScoresFromTheFirstWifiRoundWithoutAStartPanel()
+	{
+		MultiplayerScene scene = HostMatch<MultiplayerScene>("Normal");
+		RunUntil(() => scene.cars.Count == 2 && Time.timeScale == 1f);
+		Assert.Null(Player.FindPath("Canvas/StartPanel"));
+		Assert.Equal("0", Text("Canvas/HudPanel/P1Score"));
+		Assert.Equal("0", Text("Canvas/HudPanel/P2Score"));
+		Assert.NotNull(Player.FindPath("Canvas/HudPanel/P1Controls"));
+		Assert.Null(Player.FindPath("Canvas/HudPanel/P2Controls"));
+	}
+
+	[Fact]
+	public void AHostButtonWhileHostingKeepsTheModeOfTheRunningMatch()
+	{
+		StartGame();
+		Player.Execute("click Multiplayer");
+		Player.RunFrames(15);
+		Player.Execute("click Canvas/CarSelection/Lobby/HostFootball");
+		Player.Execute("click Canvas/CarSelection/Lobby/HostNormal");
+		Assert.Contains("StartHost: a host is already running.", log);
+		Player.Execute("join");
+		MultiplayerFootballScene scene = null;
+		RunUntil(() => (scene = Object.FindObjectOfType<MultiplayerFootballScene>()) != null && scene.cars.Count == 2);
+		Assert.Equal(GameManager.MultiplayerMode.Football, GameManager.Instance.multiplayerSettings.multiplayerMode);
+	}
+
+	// Hosts a match of the mode with the lobby's button, lets a second device join and returns the
+	// match scene as soon as it is loaded.
 	T HostMatch<T>(string mode) where T : BaseScene
 	{
 		StartGame();
-		Player.Execute("call GameManager MyNetworkManager.HostMatch " + mode);
+		Player.Execute("click Multiplayer");
+		Player.RunFrames(15);
+		Player.Execute("click Canvas/CarSelection/Lobby/Host" + mode);
 		Player.RunFrames(1);
 		Player.Execute("join");
 		T scene = null;

@@ -1,4 +1,4 @@
-// Stand-in for UNet's NetworkManager and NetworkManagerHUD (UnityEngine.Networking): one host and its players in one process. StartHost makes the server and the host's client active and adds the host's player (playerPrefab; a NetworkLobbyManager adds its lobby player instead); the typed command `join` connects one more device and adds its player; ServerChangeScene loads a scene for every device; StopHost ends the session and destroys the players. Nothing goes over a network; the HUD draws nothing.
+// Stand-in for UNet's NetworkManager and NetworkManagerHUD (UnityEngine.Networking): one host and its players in one process. StartHost makes the server and the host's client active and adds the host's player (playerPrefab; a NetworkLobbyManager adds its lobby player instead); the typed command `join` connects one more device and adds its player, and `joined press|release forward|backward` are that device's drive buttons; ServerChangeScene loads a scene for every device; StopHost ends the session and destroys the players. Nothing goes over a network; the HUD draws nothing.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -18,6 +18,9 @@ namespace UnityEngine.Networking
 			public int id;
 			public GameObject player;
 			public GameObject lobbyPlayer;
+			// The device's drive buttons held down (`joined`).
+			public bool forward;
+			public bool backward;
 		}
 
 		[NonSerialized] internal readonly List<Connection> connections = new List<Connection>();
@@ -29,6 +32,7 @@ namespace UnityEngine.Networking
 		static NetworkManager()
 		{
 			Player.AddCommand("join", Join);
+			Player.AddCommand("joined", Joined);
 			Player.ResetHooks += delegate { singleton = null; };
 		}
 
@@ -71,12 +75,13 @@ namespace UnityEngine.Networking
 			ServerSceneLoaded(sceneName);
 		}
 
-		public void StartHost()
+		// The host's own client, or null when the host could not start.
+		public NetworkClient StartHost()
 		{
 			if (NetworkServer.active)
 			{
 				Debug.LogError("StartHost: a host is already running.");
-				return;
+				return null;
 			}
 			NetworkServer.active = true;
 			NetworkClient.active = true;
@@ -86,6 +91,7 @@ namespace UnityEngine.Networking
 			nextConnectionId = 0;
 			OnStartHost();
 			AddConnection();
+			return new NetworkClient();
 		}
 
 		public void StopHost()
@@ -205,6 +211,34 @@ namespace UnityEngine.Networking
 			}
 			Connection connection = manager.AddConnection();
 			Console.WriteLine("join: a device joined the host as connection " + connection.id);
+		}
+
+		// The typed command `joined press|release forward|backward`: the joined device's button held
+		// down or let go. That device drives its own player with a local player 1's controls (forward
+		// -1, backward 1, both 0), and its player's command CmdSetInput brings each change to the host.
+		static void Joined(string[] args)
+		{
+			if (args.Length != 2 || args[0] != "press" && args[0] != "release" || args[1] != "forward" && args[1] != "backward")
+			{
+				Console.WriteLine("Usage: joined press|release forward|backward");
+				return;
+			}
+			Connection device = singleton != null && NetworkServer.active ? singleton.connections.Find(c => c.id != 0) : null;
+			if (device == null || device.player == null)
+			{
+				Console.WriteLine("joined: no device has joined the host");
+				return;
+			}
+			if (args[1] == "forward")
+			{
+				device.forward = args[0] == "press";
+			}
+			else
+			{
+				device.backward = args[0] == "press";
+			}
+			float control = (device.backward ? 1f : 0f) - (device.forward ? 1f : 0f);
+			Player.SendMessage(device.player, "CmdSetInput", control);
 		}
 	}
 

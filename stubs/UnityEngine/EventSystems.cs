@@ -1,4 +1,8 @@
-// Stand-in for Unity's event system (UnityEngine.EventSystems): UIBehaviour, the current EventSystem and pointer events.
+// Stand-in for Unity's event system (UnityEngine.EventSystems): UIBehaviour, the current EventSystem, pointer events and the EventTrigger that a scene wires to them.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
 namespace UnityEngine.EventSystems
 {
 	public abstract class UIBehaviour : MonoBehaviour
@@ -64,5 +68,54 @@ namespace UnityEngine.EventSystems
 	public interface IPointerUpHandler
 	{
 		void OnPointerUp(PointerEventData eventData);
+	}
+
+	public enum EventTriggerType
+	{
+		PointerDown = 2,
+		PointerUp = 3
+	}
+
+	// A control whose pointer events call the handlers wired to them in the inspector.
+	public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+	{
+		[Serializable]
+		public class TriggerEvent : UnityEventBase
+		{
+			public void Invoke(BaseEventData eventData)
+			{
+				InvokePersistentCalls();
+			}
+		}
+
+		[Serializable]
+		public class Entry
+		{
+			public EventTriggerType eventID;
+			public TriggerEvent callback = new TriggerEvent();
+		}
+
+		public List<Entry> triggers = new List<Entry>();
+
+		public virtual void OnPointerDown(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.PointerDown, eventData);
+		}
+
+		public virtual void OnPointerUp(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.PointerUp, eventData);
+		}
+
+		void Execute(EventTriggerType id, BaseEventData eventData)
+		{
+			foreach (Entry entry in triggers)
+			{
+				if (entry.eventID == id && entry.callback != null)
+				{
+					entry.callback.Invoke(eventData);
+				}
+			}
+		}
 	}
 }

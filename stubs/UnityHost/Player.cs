@@ -195,7 +195,7 @@ namespace UnityHost
 			return sb.ToString();
 		}
 
-		// An active object by name (first found, breadth first over the roots in creation order), or by path from a root when the path holds '/'.
+		// An active object by name (first found, breadth first over the roots in creation order), or by path from a root when the path holds '/'. "Name#N" is the Nth active object of that name (N from 1): among its siblings on a path, in the order found otherwise.
 		public static GameObject FindPath(string path)
 		{
 			if (string.IsNullOrEmpty(path))
@@ -204,6 +204,15 @@ namespace UnityHost
 			}
 			bool anchored = path.StartsWith("/");
 			string[] parts = path.Trim('/').Split('/');
+			int[] indexes = new int[parts.Length];
+			for (int i = 0; i < parts.Length; i++)
+			{
+				int hash = parts[i].LastIndexOf('#');
+				if (hash > 0 && int.TryParse(parts[i].Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out indexes[i]))
+				{
+					parts[i] = parts[i].Substring(0, hash);
+				}
+			}
 			Queue<GameObject> queue = new Queue<GameObject>();
 			foreach (GameObject root in Roots())
 			{
@@ -214,16 +223,17 @@ namespace UnityHost
 			}
 			if (parts.Length > 1 || anchored)
 			{
+				int roots = 0;
 				foreach (GameObject root in queue)
 				{
-					if (root.name != parts[0])
+					if (root.name != parts[0] || indexes[0] > 0 && ++roots != indexes[0])
 					{
 						continue;
 					}
 					Transform t = root.transform;
 					for (int i = 1; i < parts.Length && t != null; i++)
 					{
-						t = ActiveChild(t, parts[i]);
+						t = ActiveChild(t, parts[i], indexes[i]);
 					}
 					if (t != null)
 					{
@@ -235,10 +245,11 @@ namespace UnityHost
 					return null;
 				}
 			}
+			int found = 0;
 			while (queue.Count > 0)
 			{
 				GameObject go = queue.Dequeue();
-				if (go.name == parts[parts.Length - 1] && AncestorsMatch(go.transform, parts))
+				if (go.name == parts[parts.Length - 1] && AncestorsMatch(go.transform, parts) && ++found >= indexes[parts.Length - 1])
 				{
 					return go;
 				}
@@ -336,11 +347,13 @@ namespace UnityHost
 			return roots;
 		}
 
-		static Transform ActiveChild(Transform t, string name)
+		// The first active child of that name, or the index-th (from 1) when index is given.
+		static Transform ActiveChild(Transform t, string name, int index)
 		{
+			int seen = 0;
 			foreach (Transform child in t.children)
 			{
-				if (child.gameObject.name == name && child.gameObject.activeSelf)
+				if (child.gameObject.name == name && child.gameObject.activeSelf && ++seen >= index)
 				{
 					return child;
 				}
@@ -545,7 +558,14 @@ namespace UnityHost
 			Coroutine.RunPhase(Coroutine.Wait.EndOfFrame);
 			ProcessDestroyQueue();
 			UnityEngine.Input.EndFrame();
-			LoadPendingScene();
+			if (pendingScene != null)
+			{
+				// A scene loaded at the end of a frame runs its Starts, and what they destroy goes,
+				// before the next input reaches it, as in Unity's first frame of a scene.
+				LoadPendingScene();
+				RunStarts();
+				ProcessDestroyQueue();
+			}
 		}
 
 		static void RunStarts()
@@ -812,8 +832,10 @@ namespace UnityHost
 						return CommandFrames(args);
 					case "click":
 						return CommandClick(args);
-					case "call":
-						return CommandCall(args);
+					case "press":
+						return CommandPointer(args, true);
+					case "release":
+						return CommandPointer(args, false);
 					case "key":
 						return CommandKey(args);
 					case "touch":
@@ -887,154 +909,48 @@ namespace UnityHost
 			{
 				return true;
 			}
-			Component[] all = go.components.ToArray();
-			foreach (Component c in all)
-			{
-				IPointerDownHandler h = c as IPointerDownHandler;
-				if (h != null && IsActive(c))
-				{
-					h.OnPointerDown(new PointerEventData(EventSystem.current));
-				}
-			}
-			foreach (Component c in all)
-			{
-				IPointerUpHandler h = c as IPointerUpHandler;
-				if (h != null && IsActive(c))
-				{
-					h.OnPointerUp(new PointerEventData(EventSystem.current));
-				}
-			}
+			Pointer(go, true);
+			Pointer(go, false);
 			return true;
 		}
 
-		static bool IsActive(Component c)
+		// `press PATH` puts a finger down on a control (its pointer-down handlers), `release PATH` lifts it.
+		static bool CommandPointer(string[] args, bool down)
 		{
-			Behaviour b = c as Behaviour;
-			return !c.destroyed && (b == null || b.isActiveAndEnabled);
-		}
-
-		static bool CommandCall(string[] args)
-		{
-			if (args.Length < 2 || args[1].LastIndexOf('.') <= 0)
+			if (args.Length != 1)
 			{
-				return Usage("call PATH Component.Method [ARG...]");
+				return Usage(down ? "press PATH" : "release PATH");
 			}
 			GameObject go = PathArgument(args[0]);
 			if (go == null)
 			{
 				return false;
 			}
-			int dot = args[1].LastIndexOf('.');
-			string componentName = args[1].Substring(0, dot);
-			string methodName = args[1].Substring(dot + 1);
-			object target = componentName == "GameObject" ? (object)go : FindComponent(go, componentName);
-			if (target == null)
-			{
-				Console.WriteLine("No component " + componentName + " on " + args[0]);
-				return false;
-			}
-			int count = args.Length - 2;
-			MethodInfo method = null;
-			for (Type t = target.GetType(); t != null && method == null; t = t.BaseType)
-			{
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (m.Name == methodName && m.GetParameters().Length == count && !m.IsGenericMethodDefinition)
-					{
-						method = m;
-						break;
-					}
-				}
-			}
-			if (method == null)
-			{
-				Console.WriteLine("No method " + methodName + " with " + count + " parameter(s) on " + componentName);
-				return false;
-			}
-			ParameterInfo[] parameters = method.GetParameters();
-			object[] values = new object[count];
-			for (int i = 0; i < count; i++)
-			{
-				string error;
-				values[i] = ConvertArgument(args[i + 2], parameters[i].ParameterType, out error);
-				if (error != null)
-				{
-					Console.WriteLine(error);
-					return false;
-				}
-			}
-			Lifecycle.Invoke(method, method.IsStatic ? null : target, values);
+			Pointer(go, down);
 			return true;
 		}
 
-		static Component FindComponent(GameObject go, string typeName)
+		static void Pointer(GameObject go, bool down)
 		{
-			foreach (Component c in go.components)
+			foreach (Component c in go.components.ToArray())
 			{
-				if (!c.destroyed && (c.GetType().Name == typeName || c.GetType().FullName == typeName))
+				IPointerDownHandler pressed = c as IPointerDownHandler;
+				IPointerUpHandler released = c as IPointerUpHandler;
+				if (down && pressed != null && IsActive(c))
 				{
-					return c;
+					pressed.OnPointerDown(new PointerEventData(EventSystem.current));
+				}
+				else if (!down && released != null && IsActive(c))
+				{
+					released.OnPointerUp(new PointerEventData(EventSystem.current));
 				}
 			}
-			foreach (Component c in go.components)
-			{
-				for (Type t = c.GetType().BaseType; t != null && !c.destroyed; t = t.BaseType)
-				{
-					if (t.Name == typeName || t.FullName == typeName)
-					{
-						return c;
-					}
-				}
-			}
-			return null;
 		}
 
-		static object ConvertArgument(string text, Type type, out string error)
+		static bool IsActive(Component c)
 		{
-			error = null;
-			try
-			{
-				if (type == typeof(string))
-				{
-					return text;
-				}
-				if (type.IsEnum)
-				{
-					return Enum.Parse(type, text, true);
-				}
-				if (type.IsPrimitive || type == typeof(decimal))
-				{
-					return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
-				}
-				if (typeof(GameObject) == type || typeof(Component).IsAssignableFrom(type) || type == typeof(Object))
-				{
-					if (text == "null")
-					{
-						return null;
-					}
-					GameObject go = FindPath(text);
-					if (go == null)
-					{
-						error = "No active object at path: " + text;
-						return null;
-					}
-					if (type == typeof(GameObject) || type == typeof(Object))
-					{
-						return go;
-					}
-					Component c = go.GetComponent(type);
-					if (c == null)
-					{
-						error = "No " + type.Name + " on " + text;
-					}
-					return c;
-				}
-			}
-			catch (Exception)
-			{
-			}
-			error = "Cannot read '" + text + "' as " + type.Name;
-			return null;
+			Behaviour b = c as Behaviour;
+			return !c.destroyed && (b == null || b.isActiveAndEnabled);
 		}
 
 		static bool CommandKey(string[] args)
