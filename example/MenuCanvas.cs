@@ -191,6 +191,16 @@ public static partial class MenuScene
 		Ui.Text("Value", tile.transform);
 		Ui.Text("Title", tile.transform);
 		menu.scrollTilePrefab = tile;
+
+		// The shared image, built away from the menu: its camera and canvas, a header, the rows'
+		// left and right halves (tiles as above) and a footer.
+		menu.screenshotCamPrefab = Ui.Add<Camera>("ScreenshotCamera", prefabs).gameObject;
+		menu.screenshotCanvasPrefab = Ui.Rect("ScreenshotCanvas", prefabs);
+		menu.screenshotCanvasPrefab.AddComponent<Canvas>();
+		menu.headerTilePrefab = Ui.Image("ScreenshotHeader", prefabs).gameObject;
+		menu.leftTilePrefab = tile;
+		menu.rightTilePrefab = tile;
+		menu.footerTilePrefab = Ui.Image("ScreenshotFooter", prefabs).gameObject;
 		return menu.gameObject;
 	}
 

@@ -113,6 +113,8 @@ public class AchievementManager
 								if (success) {
 										Debug.Log ("Social auth succesful");
 										_initialized = true;
+										PlayerPrefs.SetInt ("LogInEnabled", 0);
+										PlayerPrefs.Save ();
 								} else {
 										Debug.Log ("Social auth failed");
 										PlayerPrefs.SetInt ("LogInEnabled", 1);

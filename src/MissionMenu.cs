@@ -91,12 +91,12 @@ public class MissionMenu : MenuScreenBase
     {
         base.DidEnterMenu();
         AnalyticsController.GameAnalyticsDesignEvent(new string[] { "Menu", "Enter", "MissionMenu" }, 0f);
+        keyText.text = SingletonBase<GameManager>.Instance.PlayerData.keys.ToString();
     }
 
     public override void Show()
     {
         base.Show();
-        keyText.text = SingletonBase<GameManager>.Instance.PlayerData.keys.ToString();
     }
 
     public void IAPOnClick()

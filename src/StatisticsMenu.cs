@@ -100,6 +100,7 @@ public class StatisticsMenu : MenuScreenBase
 
 	public void ShareButtonOnClick ()
 	{
+		StartCoroutine (ScreenShotRoutine ());
 	}
 
 

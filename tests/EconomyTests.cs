@@ -336,9 +336,10 @@ public class EconomyTests : MenuTest
 	}
 
 	[Fact]
-	public void AKingOfTheHillRoundReportsTheTimeSurvived()
+	public void AKingOfTheHillRoundReportsTheTimeSurvivedOnALaterStartToo()
 	{
 		StartGame();
+		RestartGame();
 		Click("1P");
 		Click("KingOfTheHill");
 		Click("Canvas/CarSelection/Play", 30);

@@ -241,4 +241,17 @@ public class MenuTests : MenuTest
 		Click("Canvas/MainMenu/BottomBar/Statistics");
 		Assert.Equal("13", texts[6].text);
 	}
+
+	[Fact]
+	public void TheShareButtonBuildsTheStatisticsImageAndReportsItsAchievement()
+	{
+		StartGame();
+		Click("Canvas/MainMenu/BottomBar/Statistics");
+		Click("Canvas/StatisticsMenu/Share", 1);
+		Assert.NotNull(Player.FindPath("ScreenshotCanvas(Clone)/ScreenshotFooter(Clone)"));
+		Assert.Contains("right tile title: " + Str("deadliest_nemesis"), log);
+		Player.RunFrames(40);
+		Assert.Contains("Report achievement ShareStats progress: 1 / 1", log);
+		Assert.Null(Player.FindPath("ScreenshotCanvas(Clone)"));
+	}
 }

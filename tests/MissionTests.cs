@@ -82,6 +82,7 @@ public class MissionTests : MenuTest
 		Assert.Contains(1, classic.finishedMissionIds);
 		Assert.Equal(2, classic.missionsUnlocked);
 		Assert.Same(Handler.missionSelectionMenuObj, Handler.GetCurrentMenu());
+		Assert.Equal((keys + 3).ToString(), TextOf("Canvas/MissionMenu/Keys"));
 		Assert.True(Shown("Canvas/MissionMenu/Missions/MissionCard1/Completed"));
 		Assert.Equal("20", TextOf("Canvas/MissionMenu/Missions/MissionCard1/Reward"));
 		Assert.True(Shown("Canvas/MissionMenu/Missions/MissionCard2/PlayButton"));

@@ -133,6 +133,23 @@ public class PromotionTests : MenuTest
 	}
 
 	[Fact]
+	public void TheBossFightShowsAllDayOnItsDateAndKingOfTheHillNamesItsMode()
+	{
+		StartGame();
+		Gman.PlayerData.seenPromotionItemsCount = 2;
+		Gman.today = new DateTime(2016, 10, 28, 12, 0, 0);
+		PromotionData.PromotionItems = new[] { _catalogue.First(i => i.id == 22) };
+		ReenterMainMenu();
+		Player.RunFrames(AppearFrames);
+		Assert.Equal(Str("boss_fight_available_now"), TextOf("Canvas/MainMenu/Bobblehead/Bubble/Text"));
+
+		PromotionData.PromotionItems = new[] { _catalogue.First(i => i.id == 14) };
+		ReenterMainMenu();
+		Player.RunFrames(AppearFrames);
+		Assert.Equal("King of the Hill is waiting for you!", TextOf("Canvas/MainMenu/Bobblehead/Bubble/Text"));
+	}
+
+	[Fact]
 	public void TheFacebookLikePaysItsCoinsOnce()
 	{
 		StartGame();

@@ -45,10 +45,9 @@ namespace Networking {
 		public static DateTime GetNetworkTime(IPEndPoint ep){
 			var socket = new Socket(ep.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
 			// Receive throws SocketException after 1000 ms without a reply; only the parameterless
-			// overload catches it and returns DateTime.MinValue.
+			// overload catches it and returns DateTime.MinValue. The socket is closed either way.
 			socket.ReceiveTimeout = 1000;
 			socket.SendTimeout = 1000;
-			socket.Connect(ep);
 
 			var ntpData = new byte[48];
 			ntpData[0] = 0x1B; //LeapIndicator = 0 (no warning), VersionNum = 3 (IPv4 only), Mode = 3 (Client Mode)
@@ -56,8 +55,16 @@ namespace Networking {
 			for (int i = 1; i < 48; i++)
 				ntpData[i] = 0;
 
-			socket.Send(ntpData);
-			socket.Receive(ntpData);
+			try
+			{
+				socket.Connect(ep);
+				socket.Send(ntpData);
+				socket.Receive(ntpData);
+			}
+			finally
+			{
+				socket.Close();
+			}
 
 			// Bytes 40 to 47 hold the server's transmit timestamp: 32-bit big-endian whole
 			// seconds, then a 32-bit fraction of a second.
@@ -73,8 +80,6 @@ namespace Networking {
 	   
 			// The fraction is in units of 1/2^32 seconds, e.g. fractPart 0x80000000 adds 500 ms.
 			ulong milliseconds = (intPart * 1000 + (fractPart * 1000) / 0x100000000L);
-	   
-		   socket.Close();
 
 		   TimeSpan timeSpan = TimeSpan.FromTicks((long)milliseconds*TimeSpan.TicksPerMillisecond);
 		   // NTP seconds count from the start of 1900 in UTC; adding the local offset for that

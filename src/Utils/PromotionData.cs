@@ -248,8 +248,6 @@ namespace Utils
 			PromotionItem.ItemWithAction(delegate (PromotionItem i){
 				i.id = 14;
 				i.textKeys = new string[]{"x_is_waiting_for_you"};
-				// The replacement value is a key, "kot_mode", not display text.
-				i.promotionItemDescriptionReplaceStrings = new string[]{ "kot_mode" };
 				i.priority = 10098;
 				i.maxViewCount = 1;
 				i.minIndex = 2;
@@ -272,10 +270,12 @@ namespace Utils
 					SceneManager.LoadScene("Game");
 					SingletonBase<GameManager>.Instance.activeScene = Scenes.Main;
 				} ;
-				// Hidden once the player has played at least one single-player Koth game.
+				// Hidden once the player has played at least one single-player Koth game. The mode's
+				// name is translated on every check, in the language shown.
 				i.canShow = delegate() { 
 					if(SingletonBase<GameManager>.Instance.PlayerData.statistics.GamesPlayed1PKot > 0 )
 						return false;
+					i.promotionItemDescriptionReplaceStrings = new string[]{ SingletonBase<LocalizationManager>.Instance.GetString("kot_mode") };
 					return true;
 				};
 			}),
@@ -414,15 +414,14 @@ namespace Utils
                 i.btn1Delegate = delegate(IMenuScreen menu){
                     menu.TransitionToNextScreen(Menus.SuperstarStadium);
                 } ;
-                // True only when today equals the fixed show date. DateTime.Equals compares ticks,
-                // so a today value carrying a time of day would not match.
+                // True only when today's date is the fixed show date.
                 i.canShow = delegate() { 
                     var today = SingletonBase<GameManager>.Instance.today;
 
                     Debug.Log("today " + today.Day + "/" + today.Month + "/" + today.Year);
                     var showDate = new DateTime(2016,10,28);
                     Debug.Log("show date: " + showDate.Day + "/" + showDate.Month + "/" + showDate.Year);
-                    if(today.Equals(showDate))	
+                    if(today.Date.Equals(showDate))	
                         return true;
                     return false;
                 };
