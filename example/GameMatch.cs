@@ -36,6 +36,7 @@ public static partial class GameScene
 
 		ui.startPanel = Ui.Rect("StartPanel", canvas);
 		ui.missionText = Ui.Text("MissionText", ui.startPanel.transform);
+		Ui.Text("TutorialText", ui.startPanel.transform).gameObject.AddComponent<TutorialText>();
 		Ui.Button("StartButton", ui.startPanel.transform, ui, "OnClickStart");
 
 		ui.hudPanel = Ui.Rect("HudPanel", canvas);

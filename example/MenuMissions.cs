@@ -102,7 +102,10 @@ public static partial class MenuScene
 		Transform t = menu.transform;
 		Label("Title", t, "superstar_stadium");
 		Label("Subtitle", t, "play_todays_superstar_mission");
-		Localize(NavButton("Calendar", t, Utils.Menus.Calendar, false).GetComponent<Button>(), "calendar");
+		GameObject calendar = NavButton("Calendar", t, Utils.Menus.Calendar, false);
+		Localize(calendar.GetComponent<Button>(), "calendar");
+		// Today's day of the month on the calendar's icon.
+		Ui.Text("Date", calendar.transform).gameObject.AddComponent<DateLabel>();
 		NavButton("Back", t, Utils.Menus.Null, true);
 		return menu.gameObject;
 	}

@@ -307,6 +307,16 @@ public class MatchTests : EngineTest
 	}
 
 	[Fact]
+	public void TheStartPanelShowsTheModesHelpTextOrTheMissionsOwn()
+	{
+		StartMatch(true);
+		Assert.Equal(LocalizationManager.Instance.GetString("smash_opponents_head"), Text("Canvas/StartPanel/TutorialText"));
+
+		StartMission(Gman.resourceManager.GetMission(730));
+		Assert.Equal(LocalizationManager.Instance.GetString("boss_help_text"), Text("Canvas/StartPanel/TutorialText"));
+	}
+
+	[Fact]
 	public void TheMenuRunsAiCarsInTheStadiumsArena()
 	{
 		StartGame();
