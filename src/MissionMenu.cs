@@ -94,11 +94,6 @@ public class MissionMenu : MenuScreenBase
         keyText.text = SingletonBase<GameManager>.Instance.PlayerData.keys.ToString();
     }
 
-    public override void Show()
-    {
-        base.Show();
-    }
-
     public void IAPOnClick()
     {
         MenuHandlerScript.TransitionToNextScreen(Utils.Menus.IAPShop);
