@@ -454,10 +454,9 @@ public class DebugToolsBehaviour : SingletonBase<DebugToolsBehaviour> {
 	public void UnlockAllCalendarMissions()
 	{
         DateTime currentDate = GameManager.Instance.today;
-        // The month length comes from the Julian calendar while the DateTime values use the
-        // Gregorian one, so the two can differ for February.
-        System.Globalization.JulianCalendar julCal = new System.Globalization.JulianCalendar();
-        int daysInMonth = julCal.GetDaysInMonth(currentDate.Year, currentDate.Month);
+        // The month length comes from the Gregorian calendar, as the DateTime values below do.
+        System.Globalization.GregorianCalendar calendar = new System.Globalization.GregorianCalendar();
+        int daysInMonth = calendar.GetDaysInMonth(currentDate.Year, currentDate.Month);
         Debug.Log("Days in month: " + daysInMonth);
 
         for(int day = 1; day <= daysInMonth; day++)

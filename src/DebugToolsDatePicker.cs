@@ -26,8 +26,8 @@ public class DebugToolsDatePicker : MonoBehaviour {
 
 	public void SetDate()
 	{
-		// DateTime throws if the three selectors form an invalid date, such as 31 February.
-		DateTime changedDate = new DateTime(year.Value, month.Value, day.Value);
+		// A day past the month's end, such as 31 February, is set to the month's last day.
+		DateTime changedDate = new DateTime(year.Value, month.Value, Math.Min(day.Value, DateTime.DaysInMonth(year.Value, month.Value)));
 		GameManager.Instance.today = changedDate;
 		SceneManager.LoadScene("Menu");
 	}

@@ -9,12 +9,15 @@ public class DebugToolsLogOutput : MonoBehaviour {
         Application.logMessageReceived += HandleLog;
     }
 
+    void OnDestroy() {
+        Application.logMessageReceived -= HandleLog;
+    }
+
     void HandleLog(string logMessage, string stackTrace, LogType type) {
         
         Text text = (Text)Instantiate(outputText, transform); //instance of output prefab
-        // Reparents the parent of the new text into this transform, so the prefab's text is
-        // expected to sit under its own holder.
-        text.transform.parent.SetParent(transform, true);
+        // Keeps the new text under this transform.
+        text.transform.SetParent(transform, true);
         text.transform.localScale = new Vector3(1,1,1);
         if(type == LogType.Log)
             text.color = Color.white;
@@ -28,7 +31,7 @@ public class DebugToolsLogOutput : MonoBehaviour {
         // Each log entry adds two objects, the message and a smaller stack trace, and nothing
         // removes them until ClearLog runs.
         Text stackTraceOutput = (Text)Instantiate(outputText, transform);
-        stackTraceOutput.transform.parent.SetParent(transform, true);
+        stackTraceOutput.transform.SetParent(transform, true);
         stackTraceOutput.transform.localScale = new Vector3(0.8f, 0.8f, 1);
         stackTraceOutput.text = stackTrace;
     }

@@ -178,16 +178,16 @@ namespace QuameLio
         {
             switch (debugToolsItemType) {
                 case DebugToolsContentItemType.CAR:
-                    Toggle( GameManager.Instance.PlayerData.HasItem( Utils.ItemType.Car, id) );
+                    IsToggled = GameManager.Instance.PlayerData.HasItem( Utils.ItemType.Car, id);
                     break;
                 case DebugToolsContentItemType.HELMET:
-                    Toggle( GameManager.Instance.PlayerData.HasItem( Utils.ItemType.Helmet, id) );
+                    IsToggled = GameManager.Instance.PlayerData.HasItem( Utils.ItemType.Helmet, id);
                     break;
                 case DebugToolsContentItemType.LEVEL:
-                    Toggle( GameManager.Instance.PlayerData.HasItem( Utils.ItemType.Level, id) );
+                    IsToggled = GameManager.Instance.PlayerData.HasItem( Utils.ItemType.Level, id);
                     break;
                 case DebugToolsContentItemType.MISSION:
-                    Toggle( GameManager.Instance.PlayerData.HasCompletedMission(id) );
+                    IsToggled = GameManager.Instance.PlayerData.HasCompletedMission(id);
                     break;
                 default:
                     break;
