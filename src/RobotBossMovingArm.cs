@@ -49,12 +49,12 @@ public class RobotBossMovingArm : MonoBehaviour
         if(_isMoving)
         {
             Vector3 pos = _movementAxis;
-            // Cos(π/2 + t) is -sin(t), so x and y share phase; with equal radii the path is a
-            // diagonal line, not a circle.
+            // Cos(π/2 + t) is -sin(t) and y takes cos(t), a quarter turn apart, so the part goes
+            // round the ellipse; it starts at the top, the y radius above the spot.
             float start = (Mathf.PI / 2) + ((Time.time - _startTime) * frequence);
             float end = (Time.time - _startTime) * frequence;
             pos.x += Mathf.Cos(start) * movementArea.x;
-            pos.y += Mathf.Sin(end) * movementArea.y;
+            pos.y += Mathf.Cos(end) * movementArea.y;
 
             _transform.position = pos;
         }

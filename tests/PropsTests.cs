@@ -30,7 +30,15 @@ public class PropsTests : EngineTest
 		string head = scene.mapScript.name + "/RobotBoss/head_attachpoint/Head";
 		string body = scene.cars[0].name + "/Body";
 
-		Player.RunFrames(7 * Second);
+		Player.RunFrames(6 * Second);
+		// the left arm has come in and goes round its ellipse, not to and fro on a line
+		Transform arm = scene.mapScript.transform.FindChild("RobotBoss/ArmLeft");
+		Vector3 a = arm.position;
+		Player.RunFrames(Second / 2);
+		Vector3 b = arm.position;
+		Player.RunFrames(Second / 2);
+		Vector3 c = arm.position;
+		Assert.True(Mathf.Abs((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x)) > 10f);
 		Touch(head, body);
 		Assert.Equal(2, boss.Lives);
 		// it backs off: no more hits until it has come in again
