@@ -69,9 +69,9 @@ public class ObjectSpawner : MonoBehaviour
                 //spawn the object in the network if the server is active
                 if(NetworkServer.active)
                 {
-                    // Every spawned object is registered under the same asset id, whatever prefab
-                    // was loaded.
-                    ClientScene.RegisterPrefab(spawned, NetworkHash128.Parse("Ufo"));
+                    // The loaded prefab is registered under its own path, so each kind has an asset
+                    // id of its own.
+                    ClientScene.RegisterPrefab(prefab, NetworkHash128.Parse(prefabPath));
                     NetworkServer.Spawn(spawned);
                 }
             }

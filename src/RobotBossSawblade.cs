@@ -36,14 +36,22 @@ public class RobotBossSawblade : MonoBehaviour
         //Start coroutines
         if (mode == SawMode.swingFreely)
         {
-            // Swing is started only in Start, so changing mode later does not start swinging.
+            // Swing is started here and by ToggleMoving, so changing mode alone does not start
+            // swinging.
             StartCoroutine(Swing());
         }
     }
 
     public void ToggleMoving(bool toggle)
     {
+        // A free swing ends once switched off, so switching it on again starts a new one.
+        bool restartSwing = toggle && !_isActive && mode == SawMode.swingFreely;
         _isActive = toggle;
+        if (restartSwing)
+        {
+            StopAllCoroutines();
+            StartCoroutine(Swing());
+        }
     }
 
     void LocatePlayer()
