@@ -138,7 +138,7 @@ public class PumpkinSpiderLegBehavior : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        if( other.gameObject.CompareTag( "Bullet" ) )
+        if( other.gameObject.CompareTag( "Bullet" ) && !Severed )
         {
             HitConfirmed();
             _bossScript.BulletHitLeg( other.gameObject );

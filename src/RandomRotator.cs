@@ -58,8 +58,8 @@ public class RandomRotator : MonoBehaviour
                 }
 
                 // Objects that received a non-zero rotation and carry a Torquetor also spin the
-                // opposite way.
-                if (obj.GetComponent<Torquetor>())
+                // opposite way, when swapDirectionOnNonZeroValues is set.
+                if (swapDirectionOnNonZeroValues && obj.GetComponent<Torquetor>())
                     obj.GetComponent<Torquetor>().angularVelocity = -obj.GetComponent<Torquetor>().angularVelocity;
             }
         }

@@ -131,16 +131,14 @@ public class SyncTransform : NetworkBehaviour
 
 			if (doInterPolate)
 			{
-				// snap is a single flag shared by all bodies. Once set, the first body handled
-				// afterwards jumps to its target and clears it, while the others go through the
-				// normal path.
+				// snap is a single flag shared by all bodies. Once set, every body jumps to its
+				// target on the first frame after the next packet, and the loop then clears it.
 				snap = true;
 			}
 			else if (snap)
 			{
 				child.transform.position = targetPosition;
 				child.transform.rotation = Quaternion.Euler(0, 0, targetRotation);
-				snap = false;
 			}
 			else
 			{
@@ -159,6 +157,10 @@ public class SyncTransform : NetworkBehaviour
 				// above 1. This mirrors the velocity extrapolation above.
 				child.transform.rotation = Quaternion.SlerpUnclamped(Quaternion.Euler(0, 0, startRotation), Quaternion.Euler(0, 0, targetRotation), networkFrameDone);
 			}
+		}
+		if (!doInterPolate)
+		{
+			snap = false;
 		}
 	}
 

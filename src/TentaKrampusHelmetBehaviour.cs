@@ -57,7 +57,7 @@ public class TentaKrampusHelmetBehaviour : HelmetBehavior {
 		}
 		if (isBossKrampus) {
 			StartCoroutine(Landing());
-			if (gman.currentMission.missionVersion == 10) {
+			if (gman.currentMission != null && gman.currentMission.missionVersion == 10) {
 				InvokeRepeating("DoSmallJump", 12f, 8f);
 			}
 		}
@@ -340,6 +340,8 @@ public class TentaKrampusHelmetBehaviour : HelmetBehavior {
 		}
 		// The kill only counts toward the mission 5s after the blast.
 		yield return new WaitForSeconds(5f);
-		GameManager.Instance.currentMission.IncreaseConditionTypeBy(Serializer.Mission.EndConditionType.KillBoss, 1);		
+		if (GameManager.Instance.currentMission != null) {
+			GameManager.Instance.currentMission.IncreaseConditionTypeBy(Serializer.Mission.EndConditionType.KillBoss, 1);
+		}
 	}
 }

@@ -22,8 +22,7 @@ public class Torquetor : MonoBehaviour
 
 		if(randomDirection && Random.Range(0.0f, 1.0f) > 0.5f)
 		{
-			// Flip happens in Awake, but a random range in Start replaces it with a positive
-			// value.
+			// Flip happens in Awake; a random range in Start keeps this sign.
 			angularVelocity *= -1.0f;
 		}
 	}
@@ -37,7 +36,7 @@ public class Torquetor : MonoBehaviour
 
 		if(minAngularVelocity > 0.0f || maxAngularVelocity > 0.0f)
 		{
-			angularVelocity = Random.Range(minAngularVelocity, maxAngularVelocity);
+			angularVelocity = (angularVelocity < 0.0f ? -1.0f : 1.0f) * Random.Range(minAngularVelocity, maxAngularVelocity);
 		}
 
 		_startTime = Time.time;
