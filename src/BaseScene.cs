@@ -261,8 +261,8 @@ public class BaseScene : MonoBehaviour
         IncreaseMissionEndCondition(Mission.EndConditionType.CollectItems, 1);
 
         // Uses at least rather than equals, so extra pickups after the target still count as a
-        // win. roundOver is not checked here.
-        if (_roundSettings.winByCollectingItems && _roundSettings.itemsToCollect <= _itemsCollected)
+        // win, but only while the round goes on: one in the slow motion after it is only counted.
+        if (_roundSettings.winByCollectingItems && _roundSettings.itemsToCollect <= _itemsCollected && !roundOver)
         {
             IncreaseMissionEndCondition(Mission.EndConditionType.WinRounds, 1);
             PlayerScored(1, _itemsCollected, true);

@@ -257,6 +257,10 @@ public class MatchTests : EngineTest
 		Assert.False(scene.roundOver);
 		scene.ItemCollected(null);
 		Assert.True(scene.roundOver);
+		// one more in the slow motion after the win is only counted: the game ends once
+		int ended = log.FindAll(line => line == "Game ended!").Count;
+		scene.ItemCollected(null);
+		Assert.Equal(ended, log.FindAll(line => line == "Game ended!").Count);
 	}
 
 	[Fact]
