@@ -166,11 +166,12 @@ public class FootballScene : ClassicScene
             if (_gman.currentMission != null)
             {
                 // Any mission with a LoseRounds condition ends the game on every conceded goal,
-                // once for each such condition.
+                // once however many such conditions it has.
                 foreach (Serializer.Mission.EndCondition e in _gman.currentMission.endConditions)
                 {
-                    if (e.type == Serializer.Mission.EndConditionType.LoseRounds)
+                    if (e.type == Serializer.Mission.EndConditionType.LoseRounds && !gameEnded)
                     {
+                        gameEnded = true;
                         EndGame();
                     }
                 }
@@ -178,9 +179,10 @@ public class FootballScene : ClassicScene
 
             if (SingletonBase<GameManager>.Instance.footballScore2 >= MatchLength)
             {
-                gameEnded = true;
                 IncreaseMissionEndCondition(Serializer.Mission.EndConditionType.LoseGames, 1);
-                EndGame();
+                if (!gameEnded)
+                    EndGame();
+                gameEnded = true;
             }
             OnPlayerScored(2, SingletonBase<GameManager>.Instance.footballScore2, gameEnded);
             _p2Goal = false;

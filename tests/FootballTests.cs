@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityHost;
 using Xunit;
@@ -121,6 +122,33 @@ public class FootballTests : EngineTest
 		}
 		Assert.Single(log.Where(line => line == "Supersonic: showInterstitial"));
 		Assert.Contains(Gman.matchSettings.level, new[] { 86, 87, 88, 89, 90 });
+	}
+
+	[Fact]
+	public void InAMissionThatCountsLostRoundsEachConcededGoalEndsTheGameOnce()
+	{
+		StartGame();
+		Serializer.Mission mission = Gman.resourceManager.GetMission(503).instantiatedMission();
+		mission.gameMode = Utils.GameMode.Football;
+		mission.levelPool = new System.Collections.ArrayList { 86 };
+		mission.active = true;
+		Gman.currentMission = mission;
+		Gman.matchSettings.p2AIOn = true;
+		Gman.matchSettings.demoMode = false;
+		SceneManager.LoadScene("Game");
+		Player.RunFrames(2);
+		Player.Execute("click StartButton");
+		Player.RunFrames(1);
+		FootballScene scene = Object.FindObjectOfType<FootballScene>();
+
+		// the third goal also reaches the match length
+		for (int goal = 1; goal <= 3; goal++)
+		{
+			Goal(scene, "GoalLeft");
+			Assert.Equal(goal, log.Count(line => line == "Game ended!"));
+			Assert.Equal("You lose!", Text("Canvas/EndPanel/Result"));
+			Player.RunFrames(KickOffFrames);
+		}
 	}
 
 	// The 1P menu's football: the match waits for StartButton, which is clicked.
