@@ -155,14 +155,14 @@ public class KothScene : BaseScene
 
                             // The roundOver checks stop a second EndRound when the same helmet
                             // matches both the specific helmet and the specific car, or when an
-                            // earlier check already ended the round.
-                            if (!roundOver && hb.helmetID == _gman.currentMission.specificHelmetToKill)
+                            // earlier check already ended the round; a target of 0 is not set.
+                            if (!roundOver && _gman.currentMission.specificHelmetToKill > 0 && hb.helmetID == _gman.currentMission.specificHelmetToKill)
                             {
                                 _gman.currentMission.IncreaseConditionTypeBy(Serializer.Mission.EndConditionType.KillSpecificEnemy, 1);
                                 OnPlayerScored(2, 0, true);
                                 EndRound(true);
                             }
-                            if (!roundOver && cb.id == _gman.currentMission.specificCarToKill)
+                            if (!roundOver && _gman.currentMission.specificCarToKill > 0 && cb.id == _gman.currentMission.specificCarToKill)
                             {
                                 _gman.currentMission.IncreaseConditionTypeBy(Serializer.Mission.EndConditionType.KillSpecificEnemy, 1);
                                 OnPlayerScored(2, 0, true);
