@@ -624,14 +624,15 @@ public class CarBehavior : MonoBehaviour {
                     if (hingeJoints[hingeJoinIndex].isActiveAndEnabled && hingeJoints[hingeJoinIndex].useLimits) {
                         JointAngleLimits2D limits = hingeJoints[hingeJoinIndex].limits;
                         if (hingeJoints[hingeJoinIndex].referenceAngle != 0) {
-                            // Example: reference angle 10 with limits -20..20 gives 210..170,
-                            // which mirrors the range around the flipped reference.
-                            limits.min = hingeJoints[hingeJoinIndex].referenceAngle + 180 - limits.min;
-                            limits.max = hingeJoints[hingeJoinIndex].referenceAngle + 180 - limits.max;
+                            // Example: reference angle 10 with limits -20..20 gives 170..210,
+                            // which mirrors the range around the flipped reference; the mirrored
+                            // max is the new min.
+                            limits.min = hingeJoints[hingeJoinIndex].referenceAngle + 180 - hingeJoints[hingeJoinIndex].limits.max;
+                            limits.max = hingeJoints[hingeJoinIndex].referenceAngle + 180 - hingeJoints[hingeJoinIndex].limits.min;
                         }
                         else {
-                            limits.min = -limits.min;
-                            limits.max = -limits.max;
+                            limits.min = -hingeJoints[hingeJoinIndex].limits.max;
+                            limits.max = -hingeJoints[hingeJoinIndex].limits.min;
                         }
                         hingeJoints[hingeJoinIndex].limits = limits;
                     }
