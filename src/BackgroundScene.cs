@@ -224,8 +224,11 @@ public class BackgroundScene : BaseScene
 
     public void PlayBGScene(int arenaID, GameMode gameMode, HelmetID[] helmets, CarID[] cars)
     {
+        // The given helmets and cars are the scene's from now on, for the later spawns too.
+        sceneHelmets = helmets;
+        sceneCars = cars;
         _gman = SingletonBase<GameManager>.Instance;
-        _gman.matchSettings.level = bgLevelID;
+        _gman.matchSettings.level = arenaID;
         _gman.matchSettings.gameMode = gameMode;
         _gman.matchSettings.demoMode = true;
 
