@@ -1051,9 +1051,8 @@ public class BaseScene : MonoBehaviour
 
         if (SuddenDeathTimerTick != null)
         {
-            // The announced start value comes from round settings, even when a different source
-            // set _suddenDeathTimer above.
-            SuddenDeathTimerTick((int)_roundSettings.suddenDeathTime);
+            // The announced start value is the timer's, whichever source set it above.
+            SuddenDeathTimerTick((int)_suddenDeathTimer);
         }
 
         if (collectables != null)
