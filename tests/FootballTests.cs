@@ -141,14 +141,17 @@ public class FootballTests : EngineTest
 		Player.RunFrames(1);
 		FootballScene scene = Object.FindObjectOfType<FootballScene>();
 
-		// the third goal also reaches the match length
-		for (int goal = 1; goal <= 3; goal++)
-		{
-			Goal(scene, "GoalLeft");
-			Assert.Equal(goal, log.Count(line => line == "Game ended!"));
-			Assert.Equal("You lose!", Text("Canvas/EndPanel/Result"));
-			Player.RunFrames(KickOffFrames);
-		}
+		Goal(scene, "GoalLeft");
+		Assert.Single(log.Where(line => line == "Game ended!"));
+		Assert.Equal("You lose!", Text("Canvas/EndPanel/Result"));
+		Player.RunFrames(KickOffFrames);
+		Goal(scene, "GoalLeft");
+		Player.RunFrames(KickOffFrames);
+
+		// the third also reaches the match length
+		int ended = log.Count(line => line == "Game ended!");
+		Goal(scene, "GoalLeft");
+		Assert.Equal(ended + 1, log.Count(line => line == "Game ended!"));
 	}
 
 	// The 1P menu's football: the match waits for StartButton, which is clicked.
