@@ -1,5 +1,6 @@
 using FTRuntime;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 public class BobbleheadBubble : MonoBehaviour {
@@ -28,6 +29,7 @@ public class BobbleheadBubble : MonoBehaviour {
     public float scaleSpeed = 1;
     private bool _setupDone;
     private bool _hiding;
+    private UnityAction _dismiss;
     void Start()
     {
         _parentMenu = GetComponentInParent<IMenuScreen>();
@@ -70,14 +72,15 @@ public class BobbleheadBubble : MonoBehaviour {
         {
             dismissButton.enabled = item.dismissable;
         }
-        if (item.dismissable)
+        if (item.dismissable && dismissButton != null)
         {
-            // A listener is added on each refresh and never removed, so repeated refreshes of a
-            // dismissable item stack up dismiss handlers.
-            dismissButton.onClick.AddListener(() =>
+            // The listener of an earlier refresh is removed first, so one click dismisses once.
+            dismissButton.onClick.RemoveListener(_dismiss);
+            _dismiss = () =>
             {
                 GetComponentInParent<BobbleheadController>().DismissSelected();
-            });
+            };
+            dismissButton.onClick.AddListener(_dismiss);
         }
         LocalizationManager localizationManager = LocalizationManager.Instance;
          

@@ -46,6 +46,9 @@ public class ConstantWiggleMovement : MonoBehaviour {
 		_rt = GetComponent<RectTransform>();
 		_startRotation = _rt.localEulerAngles.z;
 		_startPosition = _rt.localPosition;
+		// The first step of each axis starts from the start position, not from the last target.
+		_move1Target = _startPosition.x;
+		_move2Target = _startPosition.y;
 		
 		NewMovementTarget(1);
 		NewMovementTarget(2);

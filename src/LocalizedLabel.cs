@@ -22,9 +22,10 @@ public class LocalizedLabel : MonoBehaviour
 
     private void OnEnable()
     {
-        // The handler stays subscribed only while the object is enabled, so a language change
-        // while it is disabled is missed. Start covers the first display.
+        // The handler stays subscribed only while the object is enabled, so the text is set again
+        // here for a language change made while it was disabled. Start covers the first display.
         LocalizationManager.LanguageChanged += SetText;
+        SetText();
     }
 
     private void OnDisable()

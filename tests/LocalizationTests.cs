@@ -29,6 +29,13 @@ public class LocalizationTests : EngineTest
 		text.text = "";
 		LocalizationManager.Instance.LoadLanguage("English");
 		Assert.Equal("New car!", text.text);
+
+		// a language change while the label is hidden shows when it is shown again
+		text.text = "";
+		label.gameObject.SetActive(false);
+		LocalizationManager.Instance.LoadLanguage("English");
+		label.gameObject.SetActive(true);
+		Assert.Equal("New car!", text.text);
 	}
 
 	[Fact]

@@ -133,6 +133,23 @@ public class PromotionTests : MenuTest
 	}
 
 	[Fact]
+	public void ABubbleWithoutADismissButtonShowsADismissablePromotion()
+	{
+		StartGame();
+		Gman.PlayerData.seenPromotionItemsCount = 1;
+		BobbleheadBubble bubble = Handler.mainMenuObj.GetComponentInChildren<BobbleheadBubble>(true);
+		bubble.dismissButton = null;
+		PromotionData.PromotionItems = new[] { Item(30, 10000, i =>
+		{
+			i.textKeys = new string[] { "like_on_facebook" };
+			i.dismissable = true;
+		}) };
+		ReenterMainMenu();
+		Player.RunFrames(AppearFrames);
+		Assert.Equal(Str("like_on_facebook"), TextOf("Canvas/MainMenu/Bobblehead/Bubble/Text"));
+	}
+
+	[Fact]
 	public void TheBossFightShowsAllDayOnItsDateAndKingOfTheHillNamesItsMode()
 	{
 		StartGame();
