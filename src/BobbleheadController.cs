@@ -146,6 +146,11 @@ public class BobbleheadController : MonoBehaviour
 			if (item.bubblePrefabName != null) 
 			{ 
 				defaultBubble.gameObject.SetActive(false);
+				// A custom bubble made for an earlier item is destroyed so they do not pile up.
+				if (_bubble != null && _bubble != defaultBubble)
+				{
+					Destroy(_bubble.gameObject);
+				}
 
 				GameObject bub = (GameObject)Instantiate(Resources.Load(item.bubblePrefabName));
 				bub.transform.position = defaultBubble.transform.position;

@@ -55,9 +55,8 @@ public class CarSelectionScrollViewItem : ScrollViewItem
     {
         if (rotate)
         {
-            // Dividing by timeScale keeps the frame rate in real time while the game is slowed. A
-            // timeScale of 0 gives an infinite or NaN step.
-            _timer += Time.deltaTime / Time.timeScale;
+            // Unscaled time keeps the frame rate in real time while the game is slowed or paused.
+            _timer += Time.unscaledDeltaTime;
 
             if (_timer >= _rotateInterval)
             {

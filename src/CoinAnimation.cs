@@ -43,8 +43,9 @@ public class CoinAnimation : MonoBehaviour
     public void StartShaking()
     {
         isAnimating = true;
-        // StopShaking is called by name after shakeTime, so renaming it breaks the stop. Each call
-        // queues another stop.
+        // StopShaking is called by name after shakeTime, so renaming it breaks the stop. A stop
+        // queued by an earlier call is cancelled, so the shake lasts shakeTime from the latest.
+        CancelInvoke("StopShaking");
         Invoke("StopShaking", shakeTime);
     }
 

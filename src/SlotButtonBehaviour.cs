@@ -54,8 +54,7 @@ public class SlotButtonBehaviour : MonoBehaviour
             SlotButtonSet set = entries[i];
             if (entries[i].rarity == info.rarity)
             {
-                // The icon is deactivated when a set has no icon, and nothing here reactivates it.
-                // A later refresh with an icon keeps it hidden.
+                // The icon is hidden when a set has no icon, and shown again for a set that has one.
                 if (set.iconSprite == null)
                 {
                     _iconImage.gameObject.SetActive(false);
@@ -63,6 +62,7 @@ public class SlotButtonBehaviour : MonoBehaviour
                 else
                 {
                     _iconImage.sprite = set.iconSprite;
+                    _iconImage.gameObject.SetActive(true);
                 }
                 _buttonImage.sprite = set.buttonUpSprite;
 

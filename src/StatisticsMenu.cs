@@ -346,8 +346,7 @@ public class StatisticsMenu : MenuScreenBase
 
 			Text[] rightTileTexts = rightTile.GetComponentsInChildren<Text>();
 			rightTileTexts [0].text = statiscticsValues [2 * i + 1].FieldValue;
-			// The title is already localized, so this passes a translated string back as a key.
-			rightTileTexts [1].text = LocalizationManager.Instance.GetString (statisticValues [2 * i + 1].FieldTitle);
+			rightTileTexts [1].text = statisticValues [2 * i + 1].FieldTitle;
 
 			tilePrefabReferences.Add (rightTile);
 
@@ -407,6 +406,7 @@ public class StatisticsMenu : MenuScreenBase
 			UnityEngine.Object.Destroy (tilePrefabReferences [i]);
 		}
 		UnityEngine.Object.Destroy (footer);
+		UnityEngine.Object.Destroy (rTex);
 
 		GameManager.Instance.AchievementManager.SetAchievementValue (AchievementManager.AchievementType.ShareStats, 1);
 	}
