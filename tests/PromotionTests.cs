@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityHost;
@@ -115,7 +116,15 @@ public class PromotionTests : MenuTest
 		PromotionData.PromotionItems = new[] { _catalogue.First(i => i.id == 28) };
 		ReenterMainMenu();
 		Player.RunFrames(AppearFrames);
+		// only while the game server runs its campaign
 		string bubble = "Canvas/MainMenu/Bobblehead/BobbleheadSubscribeYoutubeBubble(Clone)";
+		Assert.False(Shown(bubble));
+		string server = Path.Combine(dataPath, "playfab-server.json");
+		RestartGame(() => File.WriteAllText(server, File.ReadAllText(server).Replace("\"TitleData\": {}", "\"TitleData\": {\"campaigns\": \"SubscribeToYoutube-ALL\"}")));
+		RunUntil(() => log.Contains("Added country ALL to campaign SubscribeToYoutube"));
+		Gman.PlayerData.seenPromotionItems.Clear();
+		ReenterMainMenu();
+		Player.RunFrames(AppearFrames);
 		Assert.Equal(Str("subscribe_to_youtube"), TextOf(bubble + "/Text"));
 		Assert.False(Shown("Canvas/MainMenu/Bobblehead/Bubble"));
 

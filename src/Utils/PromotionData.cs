@@ -799,7 +799,7 @@ namespace Utils
                 i.canShow = () =>
                 {
                     return !SingletonBase<GameManager>.Instance.PlayerData.seenGuideItems.Contains(guideClickName) &&
-                            !SingletonBase<GameManager>.Instance.ShouldShowCampaign("SubscribeToYoutube");
+                            SingletonBase<GameManager>.Instance.ShouldShowCampaign("SubscribeToYoutube");
 
                 };
             }),
