@@ -156,6 +156,13 @@ public class SuperSonicHelper : SingletonBase<SuperSonicHelper>
             SupersonicEvents.onInterstitialClickEvent += InterstitialAdClickedEvent;
             SupersonicEvents.onInterstitialOpenEvent += InterstitialAdOpenedEvent;
             SupersonicEvents.onInterstitialCloseEvent += InterstitialAdClosedEvent;
+            SupersonicEvents.onOfferwallInitSuccessEvent += MyOfferwallInitSuccessEvent;
+            SupersonicEvents.onOfferwallInitFailEvent += MyOfferwallInitFailEvent;
+            SupersonicEvents.onOfferwallOpenedEvent += MyOfferwallOpenedEvent;
+            SupersonicEvents.onOfferwallShowFailEvent += MyOfferwallShowFailEvent;
+            SupersonicEvents.onOfferwallAdCreditedEvent += MyOfferwallAdCreditedEvent;
+            SupersonicEvents.onGetOfferwallCreditsFailEvent += MyGetOfferwallCreditsFailEvent;
+            SupersonicEvents.onOfferwallClosedEvent += MyOfferwallClosedEvent;
         }
         else
         {
@@ -176,6 +183,13 @@ public class SuperSonicHelper : SingletonBase<SuperSonicHelper>
             SupersonicEvents.onInterstitialClickEvent -= InterstitialAdClickedEvent;
             SupersonicEvents.onInterstitialOpenEvent -= InterstitialAdOpenedEvent;
             SupersonicEvents.onInterstitialCloseEvent -= InterstitialAdClosedEvent;
+            SupersonicEvents.onOfferwallInitSuccessEvent -= MyOfferwallInitSuccessEvent;
+            SupersonicEvents.onOfferwallInitFailEvent -= MyOfferwallInitFailEvent;
+            SupersonicEvents.onOfferwallOpenedEvent -= MyOfferwallOpenedEvent;
+            SupersonicEvents.onOfferwallShowFailEvent -= MyOfferwallShowFailEvent;
+            SupersonicEvents.onOfferwallAdCreditedEvent -= MyOfferwallAdCreditedEvent;
+            SupersonicEvents.onGetOfferwallCreditsFailEvent -= MyGetOfferwallCreditsFailEvent;
+            SupersonicEvents.onOfferwallClosedEvent -= MyOfferwallClosedEvent;
         }
     }
 

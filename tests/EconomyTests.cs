@@ -196,6 +196,13 @@ public class EconomyTests : MenuTest
 		Click("Canvas/IAPShopMenu/OfferWall", 2);
 		Assert.Contains("Supersonic: showOfferwall: the offerwall is shown and closed, no offer completed", log);
 		Assert.Equal(coins, Gman.PlayerData.coins);
+
+		// an offer completed on the wall pays its credits in coins
+		Player.RunFrames(60);
+		TestOfferwall.CompleteNextOffer(250);
+		Click("Canvas/IAPShopMenu/OfferWall", 2);
+		Assert.Equal(coins + 250, Gman.PlayerData.coins);
+		Assert.Contains(log, line => line.StartsWith("AppsFlyer: trackRichEvent(\"af_offer_completed\""));
 	}
 
 	[Fact]

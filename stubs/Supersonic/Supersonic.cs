@@ -1,5 +1,6 @@
-// Stand-in for the Supersonic (ironSource) ads SDK: ads are always available once initialised; a rewarded video or an interstitial "plays" at once and raises its events in order on the next frame; the offerwall shows and credits nothing.
+// Stand-in for the Supersonic (ironSource) ads SDK: ads are always available once initialised; a rewarded video or an interstitial "plays" at once and raises its events in order on the next frame; the offerwall opens and closes on the next frame, and credits only an offer that a test completed (TestOfferwall.CompleteNextOffer).
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityHost;
 
@@ -81,6 +82,23 @@ public class SupersonicPlacement
 	public override string ToString()
 	{
 		return placementName + " : " + rewardName + " : " + rewardAmount;
+	}
+}
+
+// Tests only: nothing in the game, no setting and no input command reaches this class.
+public static class TestOfferwall
+{
+	internal static int credits;
+
+	static TestOfferwall()
+	{
+		Player.ResetHooks += () => credits = 0;
+	}
+
+	// The next showOfferwall (only that one) completes an offer worth these credits.
+	public static void CompleteNextOffer(int offerCredits)
+	{
+		credits = offerCredits;
 	}
 }
 
@@ -190,9 +208,21 @@ internal class SupersonicAgent : SupersonicIAgent
 		return started;
 	}
 
+	// Opened, credited (only for an offer a test completed), closed.
 	public void showOfferwall()
 	{
-		Debug.Log("Supersonic: showOfferwall: the offerwall is shown and closed, no offer completed");
+		int credits = TestOfferwall.credits;
+		TestOfferwall.credits = 0;
+		Debug.Log(credits > 0 ? "Supersonic: showOfferwall: the offerwall is shown, an offer of " + credits + " credits completed, and closed" : "Supersonic: showOfferwall: the offerwall is shown and closed, no offer completed");
+		Player.AfterFrames(1, () =>
+		{
+			SupersonicEvents.OfferwallOpened();
+			if (credits > 0)
+			{
+				SupersonicEvents.OfferwallAdCredited(new Dictionary<string, object> { { "credits", credits }, { "totalCredits", credits }, { "totalCreditsFlag", false } });
+			}
+			SupersonicEvents.OfferwallClosed();
+		});
 	}
 
 	public void getOfferwallCredits()

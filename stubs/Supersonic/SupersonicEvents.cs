@@ -1,5 +1,6 @@
 // Stand-in for the Supersonic SDK's event component (SupersonicEvents): the static events the game subscribes to, raised by the stand-in agent.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class SupersonicEvents : MonoBehaviour
@@ -21,6 +22,13 @@ public class SupersonicEvents : MonoBehaviour
 	public static event Action onInterstitialClickEvent;
 	public static event Action onInterstitialOpenEvent;
 	public static event Action onInterstitialCloseEvent;
+	public static event Action onOfferwallInitSuccessEvent;
+	public static event Action<SupersonicError> onOfferwallInitFailEvent;
+	public static event Action onOfferwallOpenedEvent;
+	public static event Action<SupersonicError> onOfferwallShowFailEvent;
+	public static event Action<Dictionary<string, object>> onOfferwallAdCreditedEvent;
+	public static event Action<SupersonicError> onGetOfferwallCreditsFailEvent;
+	public static event Action onOfferwallClosedEvent;
 
 	// Player.Reset destroys objects without OnDisable, so their handlers are dropped here.
 	static SupersonicEvents()
@@ -44,6 +52,13 @@ public class SupersonicEvents : MonoBehaviour
 			onInterstitialClickEvent = null;
 			onInterstitialOpenEvent = null;
 			onInterstitialCloseEvent = null;
+			onOfferwallInitSuccessEvent = null;
+			onOfferwallInitFailEvent = null;
+			onOfferwallOpenedEvent = null;
+			onOfferwallShowFailEvent = null;
+			onOfferwallAdCreditedEvent = null;
+			onGetOfferwallCreditsFailEvent = null;
+			onOfferwallClosedEvent = null;
 		};
 	}
 
@@ -115,5 +130,20 @@ public class SupersonicEvents : MonoBehaviour
 	internal static void InterstitialClose()
 	{
 		if (onInterstitialCloseEvent != null) onInterstitialCloseEvent();
+	}
+
+	internal static void OfferwallOpened()
+	{
+		if (onOfferwallOpenedEvent != null) onOfferwallOpenedEvent();
+	}
+
+	internal static void OfferwallAdCredited(Dictionary<string, object> credits)
+	{
+		if (onOfferwallAdCreditedEvent != null) onOfferwallAdCreditedEvent(credits);
+	}
+
+	internal static void OfferwallClosed()
+	{
+		if (onOfferwallClosedEvent != null) onOfferwallClosedEvent();
 	}
 }
