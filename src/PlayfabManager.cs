@@ -266,7 +266,7 @@ public class PlayfabManager
             {
                 if (playerInventory.Contains(characterItems[i]) == false)
                 {
-                    Debug.Log("Item " + _items[i].ItemId + " Found in PLayFab but not in playerdata, adding item to playerdata");
+                    Debug.Log("Item " + itemPrefix + characterItems[i] + " Found in PLayFab but not in playerdata, adding item to playerdata");
                     SingletonBase<GameManager>.Instance.AddItemToPlayersCollection(itemType, characterItems[i], false, false);
                 }
             }
@@ -359,7 +359,7 @@ public class PlayfabManager
             LogPossibleCloudScriptErrors("giveItemsToCharacter", result);
             PlayFab.Json.JsonObject jsonResult = (PlayFab.Json.JsonObject)result.FunctionResult;
             object successful;
-            if (jsonResult.TryGetValue("successful", out successful) == false)
+            if (jsonResult == null || jsonResult.TryGetValue("successful", out successful) == false)
             {
                 return;
             }
@@ -447,7 +447,7 @@ public class PlayfabManager
     {
         PlayFab.Json.JsonObject jsonResult = (PlayFab.Json.JsonObject)result.FunctionResult;
         object youtubeVideos;
-        if (jsonResult.TryGetValue("youtubeVideos", out youtubeVideos) == false)
+        if (jsonResult == null || jsonResult.TryGetValue("youtubeVideos", out youtubeVideos) == false)
         {
             return;
         }
@@ -468,7 +468,7 @@ public class PlayfabManager
         LogPossibleCloudScriptErrors("dailyMissions", result);
         PlayFab.Json.JsonObject jsonResult = (PlayFab.Json.JsonObject)result.FunctionResult;
         object missionsString;
-        if (jsonResult.TryGetValue("missions", out missionsString) == false)
+        if (jsonResult == null || jsonResult.TryGetValue("missions", out missionsString) == false)
         {
             return;
         }
@@ -494,7 +494,7 @@ public class PlayfabManager
         LogPossibleCloudScriptErrors("activeCampaigns", result);
         PlayFab.Json.JsonObject jsonResult = (PlayFab.Json.JsonObject)result.FunctionResult;
         object campaignsString;
-        if (jsonResult.TryGetValue("campaigns", out campaignsString) == false)
+        if (jsonResult == null || jsonResult.TryGetValue("campaigns", out campaignsString) == false)
         {
             return;
         }
@@ -687,7 +687,10 @@ public class PlayfabManager
                 {
                     foreach (ushort completedMission in completedMissionsOnline)
                     {
-                        missionPool.finishedMissionIds.Add(completedMission);
+                        if (missionPool.missions.Exists(mission => mission.id == completedMission || (mission.hardcoreVersion != null && mission.hardcoreVersion.id == completedMission)))
+                        {
+                            missionPool.finishedMissionIds.Add(completedMission);
+                        }
                     }
                 }
 

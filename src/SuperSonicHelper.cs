@@ -293,7 +293,7 @@ public class SuperSonicHelper : SingletonBase<SuperSonicHelper>
             dictionary.Add("af_currency", "USD");
             // This is credits divided by 10000. For example, 250 credits reports 0.025.
             float cents = credits / 100f / 100f;
-            dictionary.Add("af_revenue", cents.ToString());
+            dictionary.Add("af_revenue", cents.ToString(System.Globalization.CultureInfo.InvariantCulture));
             dictionary.Add("af_quantity", "1");
             dictionary.Add("af_content_type", "offer_completed");
 
@@ -352,8 +352,8 @@ public class SuperSonicHelper : SingletonBase<SuperSonicHelper>
     void InterstitialAdClickedEvent()
     {
         Debug.Log("InterstitialAdClickedEvent");
-        AnalyticsController.GameAnalyticsDesignEvent(new[] { "Interstitial", "Clicked", _from });
-        AnalyticsController.FlurryEvent("INTERSTITIAL_CLICKED", new Dictionary<string, string> { { "from", _from }, { "language", language }, { "timezone", utcOffset } });
+        AnalyticsController.GameAnalyticsDesignEvent(new[] { "Interstitial", "Clicked", _interstitialFrom });
+        AnalyticsController.FlurryEvent("INTERSTITIAL_CLICKED", new Dictionary<string, string> { { "from", _interstitialFrom }, { "language", language }, { "timezone", utcOffset } });
     }
     void InterstitialAdOpenedEvent()
     {

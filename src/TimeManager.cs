@@ -60,7 +60,7 @@ public class TimeManager
         DateTime networkTime = DateTime.MinValue;
 
         long currentTickCount = GetUptimeInMillis();
-        if (_lastServerTime.Equals(DateTime.MinValue) == false) //network reference exists
+        if (_lastServerTime.Equals(DateTime.MinValue) == false && _lastSuccessfulNetworkTimePoll <= currentTickCount) //network reference exists, uptime not wrapped since
         {
             lock (_lock)
             {
@@ -113,12 +113,11 @@ public class TimeManager
             DateTime networkTime = NtpClient.GetNetworkTime();
             if (networkTime.Equals(DateTime.MinValue) == false)
             {
-                // The uptime mark is written outside the lock, so a reader can pair it with the
-                // previous server time.
-                _lastSuccessfulNetworkTimePoll = GetUptimeInMillis();
-
+                // The uptime mark and the server time change together under the lock, so a reader
+                // never pairs one with the other's previous value.
                 lock (_lock)
                 {
+                    _lastSuccessfulNetworkTimePoll = GetUptimeInMillis();
                     _lastServerTime = networkTime;
                 }
 

@@ -525,14 +525,18 @@ namespace Utils
                                 // assignment tells the button which video to open, so canShow has
                                 // to run and return true before the button can be used.
                                 entry = new KeyValuePair<string, string>(content, youtubeContent[content]);
-                                // An empty author name keeps the generic text key. A non-empty one
+                                // An empty author name takes the generic text key. A non-empty one
                                 // switches to the "by x" text and uses the value as the
-                                // replacement string. Once switched, the text key stays on this
-                                // item for later shows.
+                                // replacement string.
                                 if (!entry.Value.Equals(string.Empty))
                                 {
                                     i.textKeys = new string[] { "check_out_cool_video_by_x" };
                                     i.promotionItemDescriptionReplaceStrings = new string[] { entry.Value };
+                                }
+                                else
+                                {
+                                    i.textKeys = new string[] { "checkout_this_cool_video" };
+                                    i.promotionItemDescriptionReplaceStrings = null;
                                 }
                                 canShow = true;
                                 break;
