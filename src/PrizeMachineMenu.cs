@@ -172,9 +172,9 @@ public class PrizeMachineMenu : MenuScreenBase
         if (isGuaranteedRare == false)
         {
             // Gives a 25% chance (0..24 of 0..99) to restrict the pool to items the player already
-            // owns. If the player owns none, every group is empty and the common fallback in
-            // getWeightedRandomItem indexes an empty list.
-            if (UnityEngine.Random.Range(0, 100) < 25 || alwaysDuplicate)
+            // owns. A player who owns none of them gets a normal roll, since the restricted pool
+            // would be empty.
+            if ((UnityEngine.Random.Range(0, 100) < 25 || alwaysDuplicate) && OwnsSlotMachineItem())
                 isDuplicate = true;
         }
 
@@ -345,6 +345,20 @@ public class PrizeMachineMenu : MenuScreenBase
         });        
 
         gameManager.SaveGame();
+	}
+
+	/// <summary>
+	/// True when the player owns at least one item that the machine gives.
+	/// </summary>
+	private bool OwnsSlotMachineItem()
+	{
+        ResourceManager resources = GameManager.Instance.resourceManager;
+        foreach (ContentInfo[] items in new[] { resources.carContentArray, resources.helmetContentArray, resources.levelContentArray })
+        {
+            if (Array.Exists(items, item => item.unlockedBy == UnlockedBy.SlotMachine && GameManager.Instance.PlayerHasContentItem(item.itemType, item.id)))
+                return true;
+        }
+        return false;
 	}
 
 	private bool CheckDuplicate(ContentInfo prize)

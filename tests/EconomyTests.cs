@@ -58,6 +58,27 @@ public class EconomyTests : MenuTest
 	}
 
 	[Fact]
+	public void APlayerWhoOwnsNoPrizeItemGetsANewOneOnEveryRoll()
+	{
+		StartGame();
+		Gman.PlayerData.coins = 5000;
+		Click("PrizeMachine");
+		for (int roll = 0; roll < 10; roll++)
+		{
+			// a save that holds none of the machine's items, so no roll can be a duplicate
+			Gman.PlayerData.openCarIds.Clear();
+			Gman.PlayerData.openHelmetIds.Clear();
+			Gman.PlayerData.openLevelIds.Clear();
+			ContentInfo prize = Roll();
+			Assert.Equal(prize.LocalizedName, TextOf("PrizePopup(Clone)/ItemName"));
+			Assert.Equal(1, OwnedCount());
+			Assert.True(Owned(prize));
+			Click("InvisibleButton", 30);
+		}
+		Assert.Equal(5000 - 10 * 500, Gman.PlayerData.coins);
+	}
+
+	[Fact]
 	public void PrizeShareIsItemCountTimesTheRarityWeightAndAnEmptyRarityGivesACommon()
 	{
 		Type weighting = typeof(PrizeMachineMenu).GetNestedType("weighting", BindingFlags.NonPublic);
