@@ -61,11 +61,11 @@ public class DailyMissionCard : MonoBehaviour
 
 		_mission = mission;
 
-		// Any running open or close animation is stopped so two routines never fight over the
-		// scale and fade.
+		// Any running open or close animation is stopped, with the fade and scale it started, so
+		// two routines never fight over the scale and fade.
 		if (_animationRoutine != null)
 		{
-			StopCoroutine(_animationRoutine);
+			StopAllCoroutines();
 		}
 
 		_animationRoutine = SpawnMissionCardRoutine();
@@ -79,7 +79,7 @@ public class DailyMissionCard : MonoBehaviour
 
 		if (_animationRoutine != null)
 		{
-			StopCoroutine(_animationRoutine);
+			StopAllCoroutines();
 		}
 
 		_animationRoutine = DespawnMissionCardRoutine();
@@ -307,8 +307,7 @@ public class DailyMissionCard : MonoBehaviour
 			float progress = 0.0f;
 			while (process)
 			{
-				// Scaling up advances by fadeEasingSpeed, while scaling down uses cardEasingSpeed.
-				progress += Time.deltaTime * fadeEasingSpeed;
+				progress += Time.deltaTime * cardEasingSpeed;
 
 				float scale = cardEasingCurve.Evaluate(progress);
 				cardObject.transform.localScale = new Vector3(scale, scale, scale);

@@ -104,6 +104,10 @@ public class MissionTests : MenuTest
 		Click("Canvas/CalendarMenu/Calendar/Day13", 30);
 		Assert.Equal("Frosty Duel", TextOf("Canvas/CalendarMenu/DailyMissionCard/Card/Title"));
 		Assert.Equal("225", TextOf("Canvas/CalendarMenu/DailyMissionCard/Card/Prize"));
+		// closed, and opened again while its background fades out: the background stays
+		Click("Canvas/CalendarMenu/DailyMissionCard/Card/Close", 20);
+		Click("Canvas/CalendarMenu/Calendar/Day13", 60);
+		Assert.True(Shown("Canvas/CalendarMenu/DailyMissionCard/FadeBackground"));
 		Click("Canvas/CalendarMenu/DailyMissionCard/Card/Play", 2);
 		Assert.Equal(82, UnityEngine.Object.FindObjectOfType<ClassicScene>().cars[0].id);
 		Click("StartButton", 1);
