@@ -22,7 +22,11 @@ public class ReplayCard : MonoBehaviour
 
     void Start()
     {
-        _missionReplays = new Dictionary<int, MissionVideoQueryEntry>();
+        // ShowReplay may already have created the dictionary, with an entry still in flight.
+        if (_missionReplays == null)
+        {
+            _missionReplays = new Dictionary<int, MissionVideoQueryEntry>();
+        }
 
         GetComponentInChildren<UnityEngine.UI.Button>().onClick.AddListener(() =>
         {
@@ -31,7 +35,11 @@ public class ReplayCard : MonoBehaviour
 
         // Starts the query for today's daily mission so its video may already be fetched when
         // ShowReplay is first called.
-        CreateMissionQueryEntry(SingletonBase<GameManager>.Instance.GetDailyMission(SingletonBase<GameManager>.Instance.today.Date));
+        Serializer.Mission dailyMission = SingletonBase<GameManager>.Instance.GetDailyMission(SingletonBase<GameManager>.Instance.today.Date);
+        if (!_missionReplays.ContainsKey(dailyMission.id))
+        {
+            CreateMissionQueryEntry(dailyMission);
+        }
     }
 
     public void ShowReplay(Serializer.Mission mission)

@@ -385,6 +385,16 @@ public class MatchTests : EngineTest
 		fetcher.VideoUrl = null;
 		Player.RunFrames(2);
 		Assert.Null(fetcher.VideoUrl);
+
+		// a replay card asked for the mission before its Start: its button plays the video found
+		ReplayCard replayCard = new GameObject("ReplayCard").AddComponent<ReplayCard>();
+		replayCard.easeSpeed = 2f;
+		new GameObject("Thumbnail").AddComponent<RawImage>().transform.SetParent(replayCard.transform);
+		new GameObject("PlayReplay").AddComponent<Button>().transform.SetParent(replayCard.transform);
+		replayCard.ShowReplay(mission);
+		Player.RunFrames(60);
+		Player.Execute("click ReplayCard/PlayReplay");
+		Assert.Contains(log, line => line.StartsWith("Everyplay: PlayVideoWithURL everyplay://recordings/"));
 	}
 
 	// Loads a classic match with the given picks (0 is a random one), as Play on the car
