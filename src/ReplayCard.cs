@@ -295,11 +295,12 @@ public class MissionVideoQueryEntry
     }
 
     /// <summary>
-    /// This overload takes the fetcher, only sets the flag and never notifies the card.
+    /// This overload takes the fetcher, as its event passes it, and notifies the card through the
+    /// overload below.
     /// </summary>
     public void OnQueryComplete(EveryplayVideoFetcher fetcher)
     {
-        isCompleted = true;
+        OnQueryComplete();
     }
 
     /// <summary>

@@ -386,13 +386,16 @@ public class MatchTests : EngineTest
 		Player.RunFrames(2);
 		Assert.Null(fetcher.VideoUrl);
 
-		// a replay card asked for the mission before its Start: its button plays the video found
+		// a replay card asked for the mission before its Start: it starts to slide in once the
+		// video is found, and its button plays it
 		ReplayCard replayCard = new GameObject("ReplayCard").AddComponent<ReplayCard>();
+		replayCard.transform.localScale = Vector3.zero;
 		replayCard.easeSpeed = 2f;
 		new GameObject("Thumbnail").AddComponent<RawImage>().transform.SetParent(replayCard.transform);
 		new GameObject("PlayReplay").AddComponent<Button>().transform.SetParent(replayCard.transform);
 		replayCard.ShowReplay(mission);
 		Player.RunFrames(60);
+		Assert.True(replayCard.transform.localScale.x > 0f);
 		Player.Execute("click ReplayCard/PlayReplay");
 		Assert.Contains(log, line => line.StartsWith("Everyplay: PlayVideoWithURL everyplay://recordings/"));
 	}
