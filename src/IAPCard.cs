@@ -88,6 +88,10 @@ public class IAPCard : MonoBehaviour
         specialCoinAmount.text = amount.ToString();
         specialCoinAmount.font = LocalizationManager.Instance.GetCurrentFontFamily();
 
+        if (strikeTrought == null) {
+            return;
+        }
+
         // Measures the text already on textWithCoinIcon, so SetCoinAmount must run first or the
         // strike is sized for stale text.
         var font = textWithCoinIcon.font;

@@ -212,13 +212,13 @@ public class MissionMenu : MenuScreenBase
             SingletonBase<GameManager>.Instance.currentMission.instantiatedMission();
         Serializer.Mission mission = SingletonBase<GameManager>.Instance.currentMission;
 
-        mission.active = true;
-
         if (mission == null)
         {
             Debug.LogError("Mission missing");
             return;
         }
+
+        mission.active = true;
 
         string missionName = string.Empty;
 

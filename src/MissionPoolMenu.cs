@@ -111,8 +111,8 @@ public class MissionPoolMenu : MenuScreenBase
 
 	private void ChangeBGLevel(int level, Utils.GameMode gameMode)
 	{
-		// For the same level, Retry and the car reload are skipped.
-		if (level == _currentBGLevel)
+		// For the same level and game mode, Retry and the car reload are skipped.
+		if (level == _currentBGLevel && gameMode == _gman.matchSettings.gameMode)
 		{
 			return;
 		}
