@@ -30,7 +30,10 @@ public class QualitySettingsManager : MonoBehaviour
     public void RunFrameRateTest() 
     {
         if (_testIsRunning == false)
+        {
+            _testIsRunning = true;
             StartCoroutine(TestFrameRate());
+        }
         else
             Debug.LogError("ERROR! Framerate test already running!");
     }
@@ -72,5 +75,6 @@ public class QualitySettingsManager : MonoBehaviour
 
             yield return new WaitForEndOfFrame();
         }
+        _testIsRunning = false;
     }
 }

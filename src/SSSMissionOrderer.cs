@@ -50,9 +50,10 @@ public class SSSMissionOrderer : MonoBehaviour
             if (calendar[layouts[i].year].ContainsKey(layouts[i].month))
             {
                 Debug.LogWarning("Duplicate layouts for the same month: " + layouts[i].year + "-" + layouts[i].month);
+                // The layout placed first for the month stays, and the remaining layouts are
+                // still added.
+                continue;
             }
-            // Dictionary.Add throws ArgumentException for a repeated year/month, so after the
-            // warning the remaining layouts are not added.
             calendar[layouts[i].year].Add(layouts[i].month, layouts[i]);
         }
 
