@@ -282,6 +282,10 @@ public class GameManager : SingletonBase<GameManager>
 				_error = "WebClient.DownloadString doesn't support calling simultaneously from multiple threads";
 				return;
 			}
+			finally
+			{
+				wc.Dispose ();
+			}
 
 			SimpleJSON.JSONNode N = null;
 			try
@@ -348,6 +352,10 @@ public class GameManager : SingletonBase<GameManager>
 			{
 				_error = "WebClient.DownloadString doesn't support calling simultaneously from multiple threads";
 				return;
+			}
+			finally
+			{
+				wc.Dispose ();
 			}
 				
 			System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex (
@@ -1175,10 +1183,10 @@ public class GameManager : SingletonBase<GameManager>
         {
 			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter1 = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter ();
 
-			FileStream stream = new FileStream (Application.persistentDataPath + "/" + saveFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite, 4096, true);
-
-			formatter1.Serialize (stream, PlayerData);
-			stream.Close ();
+			using (FileStream stream = new FileStream (Application.persistentDataPath + "/" + saveFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite, 4096, true))
+			{
+				formatter1.Serialize (stream, PlayerData);
+			}
 
 			Debug.Log ("Data saved at: " + Application.persistentDataPath + "/" + saveFileName);
         }
@@ -1226,8 +1234,19 @@ public class GameManager : SingletonBase<GameManager>
 
 			Utils.Binary.AheadBinaryFormatter formatter = new Utils.Binary.AheadBinaryFormatter ();
 			FileStream file = File.Open (Application.persistentDataPath + "/" + saveFileName, FileMode.Open);
-			PlayerData = (Serializer.PlayerDataObject)formatter.Deserialize (file);
-			file.Close ();
+			try
+			{
+				PlayerData = (Serializer.PlayerDataObject)formatter.Deserialize (file);
+			}
+			catch (Exception e)
+			{
+				//a corrupt or unknown save leaves PlayerData null, so OnAwake creates empty player data
+				Debug.LogError ("Save file load failed: " + e.Message);
+			}
+			finally
+			{
+				file.Close ();
+			}
 			_saveFileIsLoaded = true;
 		}
 

@@ -464,8 +464,8 @@ public class ResourceManager : ScriptableObject
 		
 		if(go != null)
 		{
-            // Add throws if the path is already cached, so caching the same id twice fails.
-            _gameObjects.Add (path, new GameObjectStorageData (go));
+            // The indexer replaces an entry already cached, so caching the same id twice is fine.
+            _gameObjects[path] = new GameObjectStorageData (go);
 			UpdateUsageTime(path);
 		}
 	}
@@ -491,6 +491,11 @@ public class ResourceManager : ScriptableObject
 			{
 				itemsToRemove.Add(path);
 			}
+		}
+
+		foreach(var path in itemsToRemove)
+		{
+			_gameObjects.Remove(path);
 		}
 	}
 

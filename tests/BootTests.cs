@@ -43,4 +43,28 @@ public class BootTests : EngineTest
 		RestartGame();
 		Assert.Equal(1500 + 1000, GameManager.Instance.PlayerData.coins);
 	}
+
+	[Fact]
+	public void AStartGoesOnWithAnUnreadableSaveOrADailyChallengeArenaAlreadyLoaded()
+	{
+		// a new day's challenge in the player's one arena loads it before the start caches it
+		StartGame();
+		Serializer.PlayerDataObject data = GameManager.Instance.PlayerData;
+		data.previousDailyChallenges.AddRange(new[] { "a", "b" });
+		data.completedDailyChallenges.AddRange(new[] { "win_x_matches_in_classic%0%0%0", "get_score_x_in_koth%0%0%0", "crash_x_helmets%0%0%0", "win_x_games_in_classic_with_y%7%0%0" });
+		data.dailyChallenge.deadline = new System.DateTime(2020, 1, 1);
+		data.openCarIds.Clear();
+		data.openCarIds.Add(7);
+		data.openLevelIds.Clear();
+		data.openLevelIds.Add(1);
+		RestartGame();
+		Assert.Equal(1, GameManager.Instance.PlayerData.dailyChallenge.requiredArenaID);
+		Assert.DoesNotContain(log, line => line.Contains("Exception"));
+
+		// a save that cannot be read starts the game over instead of stopping the start
+		RestartGame(() => File.WriteAllText(Path.Combine(dataPath, "gamedatau"), "not a save"));
+		Assert.True(GameManager.Instance.FirstRun);
+		Assert.Equal(7, GameManager.Instance.PlayerData.missionPools.Count);
+		Assert.DoesNotContain(log, line => line.Contains("Exception"));
+	}
 }
