@@ -1942,12 +1942,17 @@ public class GameManager : SingletonBase<GameManager>
 			int maxTries = 0;
 			for (; ; maxTries++)
 			{
-				newChallenge = StaticDataObjects.DailyChallenges [UnityEngine.Random.Range (0, StaticDataObjects.DailyChallenges.Length - 1)];
+				newChallenge = StaticDataObjects.DailyChallenges [UnityEngine.Random.Range (0, StaticDataObjects.DailyChallenges.Length)];
 
-				bool prerequisitesMet = false;
+				bool prerequisitesMet = !newChallenge.shootingCarRequired;
 				//Allow challenge if shooting car is available
 				if (newChallenge.shootingCarRequired)
 				{
+					//the shooting cars are found from the car prefabs the first time they are needed
+					if (StaticDataObjects.ShootingCarIds.Count == 0)
+					{
+						StaticDataObjects.LoadCarData ();
+					}
 					foreach (int carId in PlayerData.openCarIds)
 					{
 						if (StaticDataObjects.ShootingCarIds.Contains (carId))
@@ -1957,9 +1962,10 @@ public class GameManager : SingletonBase<GameManager>
 						}
 					}
 				}
-				if (PlayerData.completedDailyChallenges.Count >= newChallenge.completedChallengesRequired)
+				//...and enough challenges have been completed
+				if (PlayerData.completedDailyChallenges.Count < newChallenge.completedChallengesRequired)
 				{
-					prerequisitesMet = true;
+					prerequisitesMet = false;
 				}
 				if (!prerequisitesMet && maxTries < 100)
 				{

@@ -449,9 +449,7 @@ public class MissionGenerator : ScriptableObject
                 break;
         }
         LocalizationManager lm = LocalizationManager.Instance;
-        // Unlike the classic mission, the pool names are passed here without being looked up in
-        // the localization table.
-        m.missionName = lm.GetFormattedString("a_vs_b", new string[] { data1.poolname, data2.poolname });
+        m.missionName = lm.GetFormattedString("a_vs_b", new string[] { lm.GetString(data1.poolname), lm.GetString(data2.poolname) });
 
 
         return m;
@@ -742,9 +740,9 @@ public class MissionGenerator : ScriptableObject
                 total += mt.weightLegendary;
             }
 
-            // Compares with >=, so a pick of 0 returns the first type even if its weight is 0, and
-            // each type's range is shifted by one.
-            if (total >= pick)
+            // Compares with >, so each type takes exactly its weight of the picks and a type of
+            // weight 0 is never returned.
+            if (total > pick)
             {
                 return mt;
             }

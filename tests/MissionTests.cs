@@ -431,6 +431,11 @@ public class MissionTests : MenuTest
 		Assert.Equal(name, again.missionName);
 		Assert.Equal(cars, again.carPoolP2.Count);
 		Assert.Equal(first.levelPool.ToArray(), again.levelPool.ToArray());
+
+		// a generated king of the hill mission names its pools in the player's language
+		OpenCalendar(day.AddHours(12));
+		Click("Canvas/CalendarMenu/Calendar/Day1", 30);
+		Assert.Equal("Farmers vs Aliens", TextOf("Canvas/CalendarMenu/DailyMissionCard/Card/Title"));
 	}
 
 	[Fact]
@@ -507,6 +512,25 @@ public class MissionTests : MenuTest
 			Assert.Equal(Gman.GetServerOrDeviceTime().Date.AddDays(1), challenge.deadline);
 		}
 		Assert.Equal(given, Gman.PlayerData.previousDailyChallenges.Count);
+
+		// enough completed challenges, but the headshot challenge also needs a shooting car
+		for (int i = 0; i < 8; i++)
+		{
+			Gman.PlayerData.completedDailyChallenges.Add("done" + i);
+		}
+		bool headshots = false;
+		for (int i = 0; i < 40; i++)
+		{
+			Gman.UpdateDailyChallenge(true);
+			Assert.NotEqual("shoot_x_headshots_with_any_shooting_vehicle", Gman.CurrentDailyChallenge.descriptionKey);
+		}
+		Gman.PlayerData.openCarIds.Add(129);
+		for (int i = 0; i < 40 && !headshots; i++)
+		{
+			Gman.UpdateDailyChallenge(true);
+			headshots = Gman.CurrentDailyChallenge.descriptionKey == "shoot_x_headshots_with_any_shooting_vehicle";
+		}
+		Assert.True(headshots);
 
 		// each completion of a kind asks for one more win
 		Gman.PlayerData.completedDailyChallenges.Add("win_x_matches_in_classic%0%0%0");
