@@ -916,7 +916,7 @@ public class GameManager : SingletonBase<GameManager>
 	void ApplySaveDataVersionFixes ()
 	{
 		//give 1000 coins as compensation if player has older version but should be already 1.18.3.1 if the old save file doesn't exist
-		if (VersionIsOlderThan (PlayerData.saveVersion, "1.18.3") && !oldSaveFileAvailable)
+		if (SaveFileVersionIsOlderThan ("1.18.3") && !oldSaveFileAvailable)
 		{
 			PlayerData.coins += 1000;
 			PlayFlyingCoins (1000, false);
